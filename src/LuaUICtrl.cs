@@ -1,0 +1,173 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Page controller that forwards every lifecycle, click, submit and arrow event to a script-side
+/// table named Name + "Ctrl", so Name must be set before any of these run.
+/// </summary>
+public class LuaUICtrl : UICtrl
+{
+    private string name;
+    private int layer;
+
+    public LuaUICtrl()
+    {
+
+    }
+
+    public override void Init()
+    {
+        isOpen = false;
+    }
+
+    public override void Create(bool isAsync = true)
+    {
+        base.Create(isAsync);
+    }
+
+    public override void OnCreate(float process, bool isDone, GameObject go)
+    {
+        base.OnCreate(process, isDone,go);
+
+        if (isDone)
+        {
+            // Buttons are wired only once the page finishes loading; buttons added later need
+            // AddButClick to reach the script side.
+            Button[] buttons = pageGo.GetComponentsInChildren<Button> ();
+            for (int i = 0; i < buttons.Length; i++) 
+            {
+                UIEventListener.Get (buttons[i].gameObject).onClick = OnButtonClick;
+            }
+
+            // The script's OnCreate runs after the listeners are attached, so it can override any
+            // onClick set here.
+            LuaUtil.CallMethod(Name + "Ctrl", "OnCreate", pageGo);
+        }
+    }
+
+    public override void Start()
+    {
+        base.Start();
+    }
+
+    public override void Open()
+    {
+        base.Open();
+
+        LuaUtil.CallMethod(Name + "Ctrl", "OnOpen", null);
+    }
+
+    public override void Update()
+    {
+        base.Update();
+    }
+
+    public override void Close()
+    {
+        base.Close();
+        LuaUtil.CallMethod(Name + "Ctrl", "OnClose", null);
+    }
+
+    public override void Remove()
+    {
+
+        // Remove is ignored on a page that is not open, so the script's OnRemove never fires for
+        // it.
+        if (!IsOpen)
+        {
+            return;
+        }
+
+        base.Remove();
+
+        LuaUtil.CallMethod(Name + "Ctrl", "OnRemove", null);
+    }
+
+    public override void OnBack()
+    {
+        base.OnBack();
+
+        LuaUtil.CallMethod(Name + "Ctrl", "OnBack", null);
+    }
+
+	public override void OnSubmit()
+	{
+		base.OnSubmit ();
+
+		// Submit comes from the remote's OK key; with no event system or no selection nothing is
+		// forwarded.
+		if (EventSystem.current == null)
+		{
+			return;
+		}
+		GameObject go = EventSystem.current.currentSelectedGameObject;
+		
+		if(go != null)
+		{
+			LuaUtil.CallMethod(Name + "Ctrl", "OnClick", go);
+		}
+	}
+    
+    public void OnButtonClick(GameObject go)
+    {
+        if (go != null)
+        {           
+            LuaUtil.CallMethod(Name + "Ctrl", "OnClick", go);
+        }
+    }
+
+    public override void OnArrow(KeyCode keyCode)
+    {
+        base.OnArrow(keyCode);
+        string str = string.Empty;
+        if (keyCode == KeyCode.UpArrow)
+        {
+            str = "Up";
+        }
+        else if (keyCode == KeyCode.DownArrow)
+        {
+            str = "Down";
+        }
+        else if (keyCode == KeyCode.LeftArrow)
+        {
+            str = "Left";
+        }
+        else if (keyCode == KeyCode.RightArrow)
+        {
+            str = "Right";
+        }
+        // Keys other than the four arrows still reach the script, with an empty direction string.
+        LuaUtil.CallMethod(Name + "Ctrl", "OnArrow", str);
+    }
+
+
+    public void AddButClick(GameObject go)  
+    {
+        UIEventListener.Get(go).onClick = OnButtonClick;
+    }
+    
+    public override int Layer
+    {
+        get
+        {
+            return layer;
+        }
+        set
+        {
+            layer = value;
+        }
+    }
+
+    public override string Name
+    {
+        get
+        {
+            return name;
+        }
+        set
+        {
+            name = value;
+        }
+    }
+}
