@@ -116,7 +116,7 @@ public class AnimiBookPlayer
             var cardInfo = bookLoader.FindBookCardInfo(index);
             if (cardInfo != null)
             {
-                if (cardInfo.State == BookCardState.LOAD_FAIL || cardInfo.State == BookCardState.IDLE)
+                if (cardInfo.State == BookCardState.LOAD_FAIL || cardInfo.State == BookCardState.NOT_LOAD)
                 {
                     bookLoader.LoadBookPage(index);
                 }

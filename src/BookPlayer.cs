@@ -102,7 +102,7 @@ public class BookPlayer
             var cardInfo = bookLoader.FindBookCardInfo(index);
             if (cardInfo != null)
             {
-                if (cardInfo.State == BookCardState.LOAD_FAIL || cardInfo.State == BookCardState.IDLE)
+                if (cardInfo.State == BookCardState.LOAD_FAIL || cardInfo.State == BookCardState.NOT_LOAD)
                 {
                     bookLoader.LoadBookPage(index);
                 }

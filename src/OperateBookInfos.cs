@@ -30,4 +30,12 @@ public class OperateInfo
     public String SelectImg;
     public String SelectImgPath;
     public List<OperateBookInfo> BookInfos = new List<OperateBookInfo>();
+
+    /// <summary>
+    /// Slot kinds by Type; any other value is a slot with background, selected image and books.
+    /// </summary>
+    public enum OperateType
+    {
+        SP_BOOK = 1,    // icon-only book slot
+    }
 }

@@ -161,9 +161,9 @@ public class OperateLoader
                                         data.IconPath = writePath + data.Order + "_icon.png";
                                         imgInfos.Add(new ImgInfo(data.Icon, data.IconPath));
 
-                                        // SP_BOOK_1 entries have only an icon; background,
+                                        // SP_BOOK entries have only an icon; background,
                                         // selected image and books stay unset.
-                                        if (data.Type == (int)ImgInfo.ImgType.SP_BOOK_1)
+                                        if (data.Type == (int)OperateInfo.OperateType.SP_BOOK)
                                         {
                                             continue;
                                         }
@@ -259,7 +259,7 @@ public class OperateLoader
             // Advanced before loading so the completion callback continues after this image rather
             // than retrying it.
             imgLoadIndex = i + 1;
-            if (imgInfos[i] != null && !string.IsNullOrEmpty(imgInfos[i].Url) && imgInfos[i].State == ImgInfo.ImgState.NONE)
+            if (imgInfos[i] != null && !string.IsNullOrEmpty(imgInfos[i].Url) && imgInfos[i].State == ImgInfo.ImgState.NOT_LOAD)
             {
                 imgLoadIndex = i + 1;
                 // Continues on completion whatever isDone is, so an image that never reaches
@@ -464,7 +464,7 @@ public class OperateLocalLoader
 
             imgInfos.Add(new ImgLocalInfo(operateInfos[i].Icon));
 
-            if (operateInfos[i].Type == (int)ImgInfo.ImgType.SP_BOOK_1)
+            if (operateInfos[i].Type == (int)OperateInfo.OperateType.SP_BOOK)
             {
                 continue;
             }
