@@ -45,7 +45,7 @@ namespace UnityEngine
                 pressed.Clear();
                 clicked.Clear();
             }
-            while (posted.TryDequeue(out var a))
+            for (int n = posted.Count; n > 0 && posted.TryDequeue(out var a); n--)
             {
                 try { a(); }
                 catch (Exception e) { Debug.LogException(e); }

@@ -99,12 +99,12 @@ namespace UnityEngine
             var f = Floats(value);
             switch (c)
             {
+                case Transform t when type == typeof(Transform):
+                    t.localPosition = new Vector3(At(f, 0), At(f, 1), At(f, 2));
+                    break;
                 case RectTransform rt:
                     if (f.Length >= 4) rt.sizeDelta = new Vector2(f[2], f[3]);
-                    if (f.Length >= 2) rt.anchoredPosition = new Vector2(f[0], f[1]);
-                    break;
-                case Transform t:
-                    t.localPosition = new Vector3(At(f, 0), At(f, 1), At(f, 2));
+                    rt.anchoredPosition = new Vector2(At(f, 0), At(f, 1));
                     break;
                 case Animator a:
                     foreach (var state in value.Split(','))
