@@ -28,6 +28,6 @@ end
 -- Focus starts on the first book of the strip; the C# side follows focus from there.
 function MainsCtrl.OnCreate(go)
     local grid = go.transform:FindChild("Center/BookSelect/moveRoot/booksGridRoot/booksGrid")
-    EventSystem.current:SetSelectedGameObject(grid:GetChild(0).gameObject)
+    EventSystem.current:SetSelectedGameObject(grid:GetChild(0):GetChild(0).gameObject)
     MainsCtrl_LuaCommunication.Instance:Init()
 end

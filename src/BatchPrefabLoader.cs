@@ -46,8 +46,8 @@ public class BatchPrefabLoader
                 ResourceMgr.Instance.DestroyObject(prefab, false);
             }
         }
-        // The callback gets the array even when some entries are null; loaderState stays UNLOAD
-        // after this call.
+        // The callback gets the array even when some entries are null.
+        loaderState = BatchLoaderState.LOADED;
         onComplete(prefabs);
     }
 

@@ -48,7 +48,8 @@ public class BookSoundCtrl
 		
 		BookSoundCtrl.timer.AddListener(delegate(Timer timerObj, float time)
 		{
-			BookFMInfo bookFMInfoById = Singleton<BookFMLoader>.Instance.FindBookFMInfoById(int.Parse(curSelectBookName));
+			int bookId = int.Parse(curSelectBookName);
+			BookFMInfo bookFMInfoById = Singleton<BookFMLoader>.Instance.FindBookFMInfoById(bookId < 200000 ? bookId : bookId - 100000);
 			// If the cover asset or its clip is not yet loaded when the timer fires, nothing
 			// plays.
 			if (bookFMInfoById == null || bookFMInfoById.Clip == null)

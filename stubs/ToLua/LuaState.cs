@@ -1,5 +1,6 @@
 // Stand-in for ToLua's LuaState, LuaFunction and LuaException: a Lua VM over MoonSharp, C# objects passed both ways as userdata.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Interop;
@@ -17,6 +18,7 @@ namespace LuaInterface
     public class LuaState : IDisposable
     {
         Script script;
+        DynValue caller;
 
         static LuaState()
         {
@@ -106,12 +108,18 @@ namespace LuaInterface
 
         internal object[] Call(DynValue func, object[] args)
         {
-            DynValue[] dargs = new DynValue[args == null ? 0 : args.Length];
-            for (int i = 0; i < dargs.Length; i++)
+            var dargs = new List<DynValue>();
+            // C# library functions (require, load...) are called from Lua code, which carries out what they hand back.
+            if (func.Type == DataType.ClrFunction)
             {
-                dargs[i] = DynValue.FromObject(script, args[i]);
+                dargs.Add(func);
+                func = caller = caller ?? script.DoString("return function(f, ...) return f(...) end");
             }
-            return Run(() => script.Call(func, dargs));
+            foreach (object arg in args ?? new object[0])
+            {
+                dargs.Add(DynValue.FromObject(script, arg));
+            }
+            return Run(() => script.Call(func, dargs.ToArray()));
         }
 
         object[] Run(Func<DynValue> call)

@@ -24,6 +24,8 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         float val;
-        public float value { get { return val; } set { val = Mathf.Clamp(value, 0f, 1f); } }
+        public float minValue { get; set; }
+        public float maxValue { get; set; } = 1f;
+        public float value { get { return val; } set { val = Mathf.Clamp(value, minValue, maxValue); } }
     }
 }
