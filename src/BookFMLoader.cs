@@ -114,7 +114,7 @@ public class BookFMLoader : Singleton<BookFMLoader>
             // Ids from 200000 are shifted down by 100000 so both id ranges share one cover, e.g.
             // 200005 uses 100005.
             bool isStatic = bookIds[i] < 200000 ? true : false;
-            int bookId = bookIds[i];
+            int bookId = isStatic ? bookIds[i] : bookIds[i] - 100000;
             BookFMInfo bookFMInfo = FindBookFMInfoById(bookId);
             if (bookFMInfo != null)
             {
