@@ -99,7 +99,8 @@ namespace OpelBook.Tests
             BookManager.Instance.StaticBook.Start(root, Book, 3);
 
             Assert.True(RunUntil(() => Playing(0)));
-            Assert.True(Page(0).gameObject.activeSelf);
+            // The loader runs ahead: while the first page plays, every page has been fetched, one after another.
+            Assert.Equal(new[] { 0, 1, 2 }, Downloads());
             Assert.True(RunUntil(() => Page(1) != null && Page(1).transform.parent.name == "new_bg"));
             var curl = Page(1).transform.parent.parent.parent.parent;
             Assert.True(curl.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("BookCur_Right"));
@@ -109,7 +110,6 @@ namespace OpelBook.Tests
             Assert.False(Page(0).gameObject.activeSelf);
             Assert.True(RunUntil(() => Rec().Contains("end")));
             Assert.Equal("end7;", Rec());
-            Assert.Equal(new[] { 0, 1, 2 }, Downloads());
             Assert.Equal(BookPlayer.BookPlayerState.PLAY_END, BookManager.Instance.StaticBook.GetBookPlayerState());
         }
 

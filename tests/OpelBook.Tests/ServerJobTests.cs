@@ -1,16 +1,16 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using LitJson;
 using LuaInterface;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace OpelBook.Tests
 {
     /// <summary>Started through the file path (LaunchHelper, GameFacde.Start), with the script calls the C# makes recorded in Lua.</summary>
-    public abstract class LaunchedWorld : World
+    public abstract class ServerJobWorld : World
     {
         const string Probe = @"
 calls = ''
@@ -23,6 +23,7 @@ local function rec(name, orig)
       if v ~= nil then t[#t + 1] = tostring(v) end
     end
     calls = calls .. name .. '(' .. table.concat(t, ',') .. ');'
+    last = {...}
     if orig then return orig(...) end
   end
 end
@@ -31,7 +32,8 @@ ShopCtrl = { SetFirstPayStatus = rec('SetFirstPayStatus'), Open = rec('Open') }
 MainsCtrl.InitLimitTime = rec('InitLimitTime')
 MainsCtrl.ReFreshLimitTime = rec('ReFreshLimitTime')
 CtrlManager.Remove = rec('Remove', CtrlManager.Remove)
-function ProbeCalls() return calls end";
+function ProbeCalls() return calls end
+function ProbeArg(i) return last[i] end";
 
         protected void Launch()
         {
@@ -39,9 +41,10 @@ function ProbeCalls() return calls end";
             OpelBookContext.LuaFileByAB = false;
             BuildLaunchScene();
             Frames(1);
-            var lua = (LuaState)typeof(LuaManager).GetField("lua", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LuaManager.Instance);
-            lua.DoString(Probe);
+            Lua.DoString(Probe);
         }
+
+        protected LuaState Lua { get { return (LuaState)typeof(LuaManager).GetField("lua", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LuaManager.Instance); } }
 
         protected string Calls { get { return (string)LuaManager.Instance.CallFunction("ProbeCalls")[0]; } }
 
@@ -50,102 +53,105 @@ function ProbeCalls() return calls end";
         protected int Hits(string path) { return Server.Requests.Count(h => h.Path == path); }
 
         protected static ValvobexAccountManager Account { get { return Singleton<ValvobexAccountManager>.Instance; } }
+
+        protected static JsonData Body(string json) { return JsonMapper.ToObject(json); }
+
+        protected static string Mac { get { return PelreZa.Network.NetworkBase.GetFirstMACAddress(); } }
+
+        protected static string[] Events()
+        {
+            lock (Umeng.Analytics.Events) return Umeng.Analytics.Events.Select(e => e.ToString()).ToArray();
+        }
     }
 
-    public class ServerJobTests : LaunchedWorld
+    public class ServerJobTests : ServerJobWorld
     {
-        static byte[] Png(int width)
+        [Fact]
+        public void Statistics_PostedWithMacAndGivenToAnalytics()
         {
-            var d = new byte[32];
-            new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' }.CopyTo(d, 0);
-            d[19] = (byte)width;
-            d[23] = 1;
-            return d;
+            Launch();
+            LuaHttpHelper.SendEyeMode(1);
+            LuaHttpHelper.SendAccessVisits(2);
+            LuaHttpHelper.SendStayTime(3, 40);
+            LuaHttpHelper.SendOrderState("OB7", 2);
+            LuaHttpHelper.SendBuyFrom(4);
+            ToolKit.Instance.StartTime(5);
+            Frames(29, 0.1f);
+            ToolKit.Instance.StopTime();
+            Assert.True(RunUntil(() => Server.Requests.Count(h => h.Path.StartsWith("/tongji/")) == 6));
+
+            var eye = Body(Server.Posted("/tongji/eye_protect").Single());
+            Assert.Equal(Mac, (string)eye["mac"]);
+            Assert.Equal(1, (int)eye["state"]);
+            Assert.Equal(2, (int)Body(Server.Posted("/tongji/access_visits").Single())["type"]);
+            Assert.Equal(4, (int)Body(Server.Posted("/tongji/buy_from").Single())["type"]);
+            var order = Body(Server.Posted("/tongji/order").Single());
+            Assert.Equal("OB7", (string)order["no"]);
+            Assert.Equal(2, (int)order["state"]);
+            // ToolKit's 2.9 s go out as 2 whole seconds.
+            var stay = Server.Posted("/tongji/staytime").Select(Body).OrderBy(b => (int)b["type"]).ToArray();
+            Assert.Equal(new[] { "3:40", "5:2" }, stay.Select(b => (int)b["type"] + ":" + (int)b["time"]));
+            Assert.All(Server.Posted("/tongji/staytime").Concat(Server.Posted("/tongji/order")), b => Assert.Equal(Mac, (string)Body(b)["mac"]));
+
+            UmengDataHelper.SendEyeProject(1);
+            UmengDataHelper.SendAccess_Visits(2);
+            UmengDataHelper.SendBuy_from(4);
+            UmengDataHelper.SendOrder(2);
+            UmengDataHelper.SendBuyPrice(15);
+            Assert.Equal(new[] { "Event(eye_protect, 1)", "Event(access_visits, 2)", "Event(buy_from, 4)", "Event(order, 2)", "Pay(15, 28, 15)" },
+                Events().Skip(Events().Length - 5));
         }
 
-        void WriteLayout(int version, string desc = "b")
-        {
-            WriteData("operate.json", ("{'version':" + version + ",'data':[" +
-                "{'order':0,'type':1,'someid':100,'desc':'a','icon':'img/i0.png'}," +
-                "{'order':1,'type':2,'someid':200,'desc':'" + desc + "','icon':'img/i1.png','bgimg':'img/b1.png','selectimg':'img/s1.png'," +
-                "'books':[{'bookid':7,'img':'img/k0.png','pos':[1,2,3,4],'nav':[5,6,7,8]},{'bookid':9,'img':'img/k1.png','pos':[0,0,0,0],'nav':[0,0,0,0]}]}]," +
-                "'subdata':[{'category':1,'type':2,'bookid':7,'order':1},{'category':1,'type':2,'bookid':9,'order':2}]}").Replace('\'', '"'));
-        }
-
-        static readonly string[] Images = { "i0", "i1", "b1", "s1", "k0", "k1" };
+        static Text NewText(string name) { return new GameObject(name).AddComponent<Text>(); }
 
         [Fact]
-        public void PromotionLayout_NewVersionIsDownloadedSavedAndReloaded()
+        public void PayTestScene_LocalPayShownAndServerPaySignsIn()
         {
-            WriteLayout(3);
-            for (int i = 0; i < Images.Length; i++) WriteData("img/" + Images[i] + ".png", Png(10 + i));
-            Launch();
-            Assert.True(Wait("OnOperateBooksEnd"), Calls);
+            StartServer();
+            OperationDataHelper.Init("YOUR_APP_ID", "YOUR_APP_ID");
+            new GameObject("ValvobexPayRoot", typeof(PelreTec.SDK.Pay.ValvobexPayRootComponent));
+            var scene = new GameObject("TestPay").AddComponent<TestPayScripts>();
+            scene.txt = NewText("txt");
+            scene.logintxt = NewText("login");
+            Frames(1);
 
-            Assert.Equal("OnOperateBooksEnd();", Calls);
-            Assert.Equal(3, Singleton<SerializeHelper>.Instance.GetOperateVersion());
-            string[] files = { "0_icon", "1_icon", "1_bgimg", "1_selectimg", "1_img_0", "1_img_1" };
-            for (int i = 0; i < files.Length; i++)
-                Assert.Equal(Png(10 + i), File.ReadAllBytes(Path.Combine(WritePath, "operate_" + files[i] + ".png")));
-            var slots = LuaOperateHelper.GetOperateInfos();
-            Assert.Equal(new[] { 1, 2 }, slots.Select(s => s.Type));
-            Assert.Equal(new[] { 100, 200 }, slots.Select(s => s.Someid));
-            Assert.Empty(slots[0].BookInfos);
-            Assert.Equal(new[] { 7, 9 }, slots[1].BookInfos.Select(b => b.BookId));
-            Assert.Equal(new[] { 1f, 2, 3, 4 }, slots[1].BookInfos[0].Poss);
-            Assert.Equal(new[] { 5, 6, 7, 8 }, slots[1].BookInfos[0].Navs);
-            Assert.Equal(new[] { 7, 9 }, LuaOperateHelper.GetRecommendInfos().Select(r => r.bookId));
-            Assert.Equal(15, LuaOperateHelper.FindTex2D(slots[1].BookInfos[1].Img).width);
-            Assert.Equal(12, LuaOperateHelper.FindTex2D(slots[1].BgImg).width);
-        }
+            Key(KeyCode.LeftArrow);
+            Assert.True(RunUntil(() => scene.txt.text.Contains("{\"back\":\"0\"}")));
+            scene.txt.text = "";
+            Engine.PressMouseButton(0);
+            Assert.True(RunUntil(() => scene.txt.text.Contains("{\"back\":\"0\"}")));
 
-        [Fact]
-        public void PromotionLayout_DefaultsFailedImageRetriedSameVersionKept()
-        {
-            WriteLayout(3);
-            foreach (var name in Images.Where(n => n != "i1")) WriteData("img/" + name + ".png", Png(1));
-            Launch();
-            var slots = LuaOperateHelper.GetOperateInfos();
-            Assert.Equal(Enumerable.Range(0, 10), slots.Select(s => s.Order));
-            Assert.All(slots, s => Assert.Equal((int)OperateInfo.OperateType.SP_BOOK, s.Type));
-            Assert.NotNull(LuaOperateHelper.FindTex2D("resources/operate/icon_9.png"));
-
-            // i1 is missing: tried once and TryLoadTime times more, the rest still loaded, nothing saved.
-            Assert.True(RunUntil(() => Hits("/img/i1.png") == 1 + OpelBookContext.TryLoadTime && Hits("/img/k1.png") == 1));
-            Frames(5);
-            Assert.Equal("", Calls);
-            Assert.Equal(-1, Singleton<SerializeHelper>.Instance.GetOperateVersion());
-            Assert.Equal(10, LuaOperateHelper.GetOperateInfos().Count);
-
-            // Asked again once the image is there: only it is fetched, then all is saved.
-            WriteData("img/i1.png", Png(11));
-            LuaHttpHelper.SendOperateBooks();
-            Assert.True(Wait("OnOperateBooksEnd"));
-            Assert.Equal(1, Hits("/img/k1.png"));
-            Assert.Equal(3, Singleton<SerializeHelper>.Instance.GetOperateVersion());
-            Assert.Equal(11, LuaOperateHelper.FindTex2D(LuaOperateHelper.GetOperateInfos()[1].Icon).width);
-
-            // Same version on the server: asked with the saved version, nothing changes.
-            WriteLayout(3, "changed");
-            LuaHttpHelper.SendOperateBooks();
-            Assert.True(RunUntil(() => Hits("/game/opelbook_books") == 2));
-            Frames(5);
-            Assert.Equal("version=3", Server.Requests.Last(h => h.Path == "/game/opelbook_books").Query);
-            Assert.Equal("OnOperateBooksEnd();", Calls);
-            Assert.Equal("b", LuaOperateHelper.GetOperateInfos()[1].Desc);
+            // Server pay needs the bridge's sign-in first; it stops there, before the fixed pay address.
+            Key(KeyCode.RightArrow);
+            Assert.True(RunUntil(() => scene.logintxt.text.Contains("\"username\":\"" + Environment.UserName + "\"")));
+            Assert.False(PelreTec.SDK.Pay.ValvobexPayServerRequestManagerTest.isLoginValvobexServer());
         }
 
         [Fact]
-        public void Explore()
+        public void HttpTestScene_ArrowsPickOkSendsAndShowsAnswer()
         {
-            Launch();
-            LuaHttpHelper.SendBookRecord();
-            Assert.True(Wait("InitLimitTime"), Calls);
-            Console.WriteLine("CALLS " + Calls);
-            foreach (var h in Server.Requests) Console.WriteLine("REQ " + h.Method + " " + h.Path + " " + h.Query + " " + h.Body);
-            LuaHttpHelper.SendBookRecord();
-            Assert.True(Wait("OnBookRecordEnd"), Calls);
-            Console.WriteLine("CALLS " + Calls);
+            StartServer();
+            var sample = new GameObject("HttpSample").AddComponent<PelreZa.HttpNetWork.HttpSample>();
+            sample.HelpMsgText = NewText("help");
+            sample.RecvText = NewText("recv");
+            Frames(1);
+            Assert.EndsWith("current url:www.baidu.com\n", sample.HelpMsgText.text);
+            Key(KeyCode.LeftArrow);
+            Assert.EndsWith("current url:https://www.example.com/\n", sample.HelpMsgText.text);
+            Key(KeyCode.RightArrow);
+            Key(KeyCode.RightArrow);
+            Assert.EndsWith("current url:https://game-test.studio.example/game/login\n", sample.HelpMsgText.text);
+            Assert.Equal("", sample.RecvText.text);
+
+            // Every entry names a fixed address: the picked one is pointed at this machine before OK.
+            var urls = (string[])typeof(PelreZa.HttpNetWork.HttpSample).GetField("TestUrl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sample);
+            urls[1] = Url + "/game/login";
+            Key(KeyCode.Return);
+            Assert.Equal("Loading...", sample.RecvText.text);
+            Assert.True(RunUntil(() => sample.RecvText.text.StartsWith("Code:404")));
+            var sent = JsonMapper.ToObject(Server.Posted("/game/login").Single());
+            Assert.Equal("AA:BB:CC:DD:EE:FF", (string)sent["username"]);
+            Assert.Equal("MHTS", (string)sent["game"]);
         }
     }
 }

@@ -1,0 +1,140 @@
+using System;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+namespace OpelBook.Tests
+{
+    public class PayTests : ServerJobWorld
+    {
+        [Fact]
+        public void SignIn_NeededCallSignsInThenGoesThrough()
+        {
+            Launch();
+            Assert.NotNull(GameObject.Find("ValvobexPayRoot"));
+            LuaHttpHelper.SendBookRecord();
+            Assert.True(Wait("InitLimitTime"));
+            Assert.Equal("InitLimitTime(0);", Calls);
+            Assert.Equal(0, Hits("/opelbook/record"));
+            var user = Server.Users.Single();
+            var login = Body(Server.Posted("/opelbook/login").Single());
+            Assert.Equal(user.Name, (string)login["username"]);
+            Assert.Equal(Mac, user.Mac);
+            Assert.False(string.IsNullOrEmpty((string)login["token"]));
+            Assert.Equal(user.Token, Account.GetGameToken());
+            Assert.True(Account.IsLogin());
+            Assert.Equal(0, Account.GetDays());
+
+            LuaHttpHelper.SendBookRecord();
+            Assert.True(Wait("OnBookRecordEnd"));
+            Assert.Equal(1, Hits("/opelbook/login"));
+        }
+
+        [Fact]
+        public void SignIn_FailedGameLoginIsRetriedByTheNextCall()
+        {
+            Launch();
+            OpelBookContext.OpelBookUrl = "http://127.0.0.1:9";
+            LuaHttpHelper.SendBookRecord();
+            RunUntil(() => false, 1);
+            Assert.False(Account.IsLogin());
+            Assert.Equal("", Calls);
+            OpelBookContext.OpelBookUrl = Url;
+            LuaHttpHelper.SendBookRecord();
+            Assert.True(Wait("InitLimitTime(0)"));
+            Assert.True(Account.IsLogin());
+        }
+
+        [Fact]
+        public void ReadingRecord_SavedAndHandedToScriptsOnceSignedIn()
+        {
+            foreach (int book in new[] { 7, 9, 11 }) WriteData("1920x1080/assets_resources_book_" + book + "_1.prefab.assets", "x");
+            Launch();
+            LuaHttpHelper.SendReadBook(7);
+            Assert.True(Wait("InitLimitTime"));
+            Assert.Equal(0, Hits("/opelbook/read"));
+            LuaHttpHelper.SendReadBook(7);
+            Assert.True(RunUntil(() => Server.Users.Single().Reads == 1));
+            LuaHttpHelper.SendReadBook(9);
+            Assert.True(RunUntil(() => Server.Users.Single().Reads == 2));
+            LuaHttpHelper.SendBookRecord();
+            Assert.True(Wait("OnBookRecordEnd"));
+
+            Assert.EndsWith("OnBookRecordEnd(System.Int32[],1,2,0);", Calls);
+            Assert.Equal(new[] { 9, 7 }, (int[])LuaManager.Instance.CallFunction("ProbeArg", 1)[0]);
+            var saved = Singleton<SerializeHelper>.Instance.GetHistroyReadBookData();
+            Assert.Equal(new[] { 9, 7 }, saved.bookIds);
+            Assert.Equal(new[] { 1, 2, 0 }, new[] { saved.readBookCount, saved.readCount, saved.over });
+        }
+
+        void SignInThroughBuy()
+        {
+            Launch();
+            LuaHttpHelper.SendBuy(1, 1);
+            Assert.True(Wait("InitLimitTime(0)"));
+            Assert.Equal(0, Hits("/opelbook/buy_card"));
+        }
+
+        [Fact]
+        public void Purchase_EndsUnpaidWithoutDays()
+        {
+            SignInThroughBuy();
+            LuaHttpHelper.SendBuy(1, 1);
+            Assert.True(RunUntil(() => Server.Posted("/tongji/order").Count == 1));
+            var order = Server.Orders.Single();
+            Assert.Equal(new[] { 1, 1500, 2 }, new[] { order.Card, order.Price, order.State });
+            var report = Body(Server.Posted("/tongji/order")[0]);
+            Assert.Equal(order.No, (string)report["no"]);
+            Assert.Equal(2, (int)report["state"]);
+            Assert.Contains("Event(order, 2)", Events());
+            Frames(10);
+            Assert.Equal(0, Hits("/opelbook/pay_heart"));
+            Assert.Equal("InitLimitTime(0);", Calls);
+            Assert.Equal(0, Account.GetDays());
+            Assert.True(Server.Users.Single().PaidUntil < DateTime.UtcNow);
+        }
+
+        [Fact]
+        public void Purchase_PaidAnswerReportsRemovesShopAndHeartbeatBringsDays()
+        {
+            WriteData("cards.json", "{\"2\":365}");
+            SignInThroughBuy();
+            AndroidSide.GartaTiaAdapter.SetNextPaid();
+            LuaHttpHelper.SendBuy(2, 2);
+            Assert.True(Wait("ReFreshLimitTime"), Calls);
+            Assert.Equal("InitLimitTime(0);Remove(Shop);ReFreshLimitTime(365);", Calls);
+            var order = Server.Orders.Single();
+            Assert.Equal(new[] { 2, 9800, 1 }, new[] { order.Card, order.Price, order.State });
+            Assert.Contains("Event(order, 1)", Events());
+            Assert.Contains("Pay(98, 28, 98)", Events());
+            Assert.Equal(365, Account.GetDays());
+
+            // The paid answer was for that payment only: the next one ends unpaid.
+            LuaHttpHelper.SendBuy(1, 1);
+            Assert.True(RunUntil(() => Server.Orders.Count == 2 && Server.Orders[1].State == 2));
+        }
+
+        [Fact]
+        public void RechargeStatus_StatusThenShopOpenAndMinusOneOnBadReply()
+        {
+            Launch();
+            LuaHttpHelper.SendRequestRechargeStatus();
+            Assert.True(Wait("InitLimitTime"));
+            Assert.Equal(0, Hits("/opelbook/recharge_status"));
+            LuaHttpHelper.SendRequestRechargeStatus();
+            Assert.True(Wait("Open"));
+            Assert.Equal("InitLimitTime(0);SetFirstPayStatus(0);Open();", Calls);
+
+            // A reply that is not JSON, then one that fails: -1, and the shop still opens.
+            WriteData("bad/opelbook/recharge_status", "<html>");
+            foreach (string root in new[] { "/bad", "/none" })
+            {
+                OpelBookContext.OpelBookUrl = Url + root;
+                LuaHttpHelper.SendRequestRechargeStatus();
+                Assert.True(RunUntil(() => Calls.EndsWith("SetFirstPayStatus(-1);Open();")));
+                Lua.DoString("calls = ''");
+            }
+        }
+    }
+}
