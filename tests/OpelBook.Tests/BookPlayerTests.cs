@@ -2,7 +2,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
@@ -57,10 +56,11 @@ namespace OpelBook.Tests
             return (string)LuaManager.Instance.CallFunction("getrec")[0];
         }
 
-        GameObject Open(string page)
+        // The reading page made as the scripts make it; the pages' root is its BookRoot.
+        void Open(string page)
         {
             new LuaUIHelper().CreateUI(page, false);
-            return root = GameObject.Find("UICanvas/" + page + "Page/BookRoot");
+            root = GameObject.Find("UICanvas/" + page + "Page/BookRoot");
         }
 
         // A page of the book wherever it is (under the root or inside a curl), null when not instantiated.
