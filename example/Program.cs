@@ -72,7 +72,7 @@ namespace OpelBook.Example
             }
         }
 
-        // The object tree under UICanvas: active flags, texts, slider values and the selected object.
+        // The object tree under UICanvas: active flags, moved positions, texts, slider values and the selected object.
         static void Print()
         {
             var canvas = GameObject.Find("UICanvas");
@@ -83,6 +83,8 @@ namespace OpelBook.Example
         {
             var go = t.gameObject;
             string line = new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " (inactive)");
+            var rect = t as RectTransform;
+            if (rect != null && rect.anchoredPosition != Vector2.zero) line += " @" + rect.anchoredPosition.x + "," + rect.anchoredPosition.y;
             var text = go.GetComponent<Text>();
             if (text != null) line += " \"" + text.text + "\"";
             var slider = go.GetComponent<Slider>();

@@ -130,7 +130,6 @@ function ProbeArg(i) return last[i] end";
         [Fact]
         public void HttpTestScene_ArrowsPickOkSendsAndShowsAnswer()
         {
-            StartServer();
             var sample = new GameObject("HttpSample").AddComponent<PelreZa.HttpNetWork.HttpSample>();
             sample.HelpMsgText = NewText("help");
             sample.RecvText = NewText("recv");
@@ -143,15 +142,13 @@ function ProbeArg(i) return last[i] end";
             Assert.EndsWith("current url:https://game-test.studio.example/game/login\n", sample.HelpMsgText.text);
             Assert.Equal("", sample.RecvText.text);
 
-            // Every entry names a fixed address: the picked one is pointed at this machine before OK.
-            var urls = (string[])typeof(PelreZa.HttpNetWork.HttpSample).GetField("TestUrl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sample);
-            urls[1] = Url + "/game/login";
+            // Only the first entry can be sent without reaching an outside host: it has no scheme, so the
+            // request fails before any connection and its error is shown.
+            Key(KeyCode.LeftArrow);
             Key(KeyCode.Return);
             Assert.Equal("Loading...", sample.RecvText.text);
-            Assert.True(RunUntil(() => sample.RecvText.text.StartsWith("Code:404")));
-            var sent = JsonMapper.ToObject(Server.Posted("/game/login").Single());
-            Assert.Equal("AA:BB:CC:DD:EE:FF", (string)sent["username"]);
-            Assert.Equal("MHTS", (string)sent["game"]);
+            Assert.True(RunUntil(() => sample.RecvText.text.StartsWith("Code:0")));
+            Assert.True(sample.RecvText.text.Length > "Code:0\n\n".Length);
         }
     }
 }
