@@ -1,8 +1,6 @@
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
-using LuaInterface;
 using UnityEngine;
 using Xunit;
 
@@ -46,8 +44,7 @@ namespace OpelBook.Tests
             OpelBookContext.LuaFileByAB = false;
             BuildLaunchScene();
             Assert.True(RunUntil(() => UrlManager.Instance.BookResUrl == Url + "/"));
-            var state = (LuaState)typeof(LuaManager).GetField("lua", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LuaManager.Instance);
-            state.DoString("rec = '' function log(s) rec = rec .. s .. ';' end function getrec() return rec end "
+            Lua.DoString("rec = '' function log(s) rec = rec .. s .. ';' end function getrec() return rec end "
                 + "BookReadEndCtrl = {} function BookReadEndCtrl.Open(id) log('end' .. id) end " + lua);
         }
 

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -25,8 +24,7 @@ namespace OpelBook.Tests
             OpelBookContext.LuaFileByAB = false;
             BuildLaunchScene();
             Frames(2);
-            var lua = (LuaInterface.LuaState)typeof(LuaManager).GetField("lua", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LuaManager.Instance);
-            lua.DoString(@"Seen = {}
+            Lua.DoString(@"Seen = {}
 function Spy(t, ...)
   _G[t] = _G[t] or {}
   for _, f in ipairs({...}) do

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using LitJson;
-using LuaInterface;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -44,7 +42,6 @@ function ProbeArg(i) return last[i] end";
             Lua.DoString(Probe);
         }
 
-        protected LuaState Lua { get { return (LuaState)typeof(LuaManager).GetField("lua", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LuaManager.Instance); } }
 
         protected string Calls { get { return (string)LuaManager.Instance.CallFunction("ProbeCalls")[0]; } }
 

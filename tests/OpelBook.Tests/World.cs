@@ -33,6 +33,12 @@ namespace OpelBook.Tests
 
         protected string WritePath { get { return Utils.FilePathMgr.Instance.WritePath; } }
 
+        /// <summary>The running Lua state, where a test defines the script tables beyond GameFacde.lua.</summary>
+        protected static LuaInterface.LuaState Lua
+        {
+            get { return (LuaInterface.LuaState)typeof(LuaManager).GetField("lua", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LuaManager.Instance); }
+        }
+
         /// <summary>The servers' stand-in on this machine, with the code pointed at it.</summary>
         protected string StartServer()
         {
