@@ -36,9 +36,9 @@ namespace AutoUpdate
                 events.Clear();
             }
             downProcess = 0;
-            string writePath = Utils.FilePathMgr.Instance.WritePath;
-            string streamingPath = Application.streamingAssetsPath;
-            new Thread(() => Work(id, url ?? string.Empty, timeOut * 1000, Math.Max(1024, bufSize), writePath, streamingPath))
+            Utils.FilePathMgr paths = Utils.FilePathMgr.Instance;
+            string writePath = paths.WritePath;
+            new Thread(() => Work(id, url ?? string.Empty, timeOut * 1000, Math.Max(1024, bufSize), writePath, paths))
             {
                 IsBackground = true,
                 Name = "AutoUpdate"
@@ -99,7 +99,7 @@ namespace AutoUpdate
             });
         }
 
-        private void Work(int id, string url, int timeOutMs, int bufSize, string writePath, string streamingPath)
+        private void Work(int id, string url, int timeOutMs, int bufSize, string writePath, Utils.FilePathMgr paths)
         {
             string baseUrl = url.EndsWith("/") ? url : url + "/";
             int code;
@@ -128,12 +128,7 @@ namespace AutoUpdate
                 {
                     continue;
                 }
-                string local = Path.Combine(writePath, parts[0]);
-                if (!File.Exists(local))
-                {
-                    local = Path.Combine(streamingPath, parts[0]);
-                }
-                if (!string.Equals(Md5(local), parts[2], StringComparison.OrdinalIgnoreCase))
+                if (!string.Equals(Md5(paths.FindFile(parts[0])), parts[2], StringComparison.OrdinalIgnoreCase))
                 {
                     long size;
                     long.TryParse(parts[1], out size);

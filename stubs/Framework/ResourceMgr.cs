@@ -28,10 +28,16 @@ namespace Utils
             set { writePath = value; }
         }
 
+        // The content folders, first match wins: hot-updated files, then the shipped ones.
+        public string[] Roots
+        {
+            get { return new[] { WritePath, Application.streamingAssetsPath }; }
+        }
+
         // The file behind an asset path: the write path's copy first, then StreamingAssets; null when neither has it.
         public string FindFile(string assetPath)
         {
-            foreach (string root in new[] { WritePath, Application.streamingAssetsPath })
+            foreach (string root in Roots)
             {
                 string file = Path.Combine(root, assetPath);
                 if (File.Exists(file))
@@ -215,15 +221,10 @@ public class ResourceMgr : Singleton<ResourceMgr>
         get { return assetLoader; }
     }
 
-    private static string[] Roots
-    {
-        get { return new[] { Utils.FilePathMgr.Instance.WritePath, Application.streamingAssetsPath }; }
-    }
-
     // Indexes both content folders; the answer comes on the next frame.
     public void LoadConfigs(Action<bool> onEnd)
     {
-        assetLoader.Index(Roots);
+        assetLoader.Index(Utils.FilePathMgr.Instance.Roots);
         bool ok = assetLoader.Count > 0;
         Engine.Post(() =>
         {

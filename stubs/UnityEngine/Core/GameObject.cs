@@ -43,17 +43,11 @@ namespace UnityEngine
         {
             if (active == value) return;
             var before = new List<GameObject>();
-            Collect(this, before);
+            Walk(this, before, false);
             var was = before.ConvertAll(g => g.activeInHierarchy);
             active = value;
             for (int i = 0; i < before.Count; i++)
                 if (before[i].activeInHierarchy != was[i]) before[i].ActivationChanged(!was[i]);
-        }
-
-        static void Collect(GameObject g, List<GameObject> list)
-        {
-            list.Add(g);
-            foreach (var c in g.tr.children) Collect(c.gameObject, list);
         }
 
         internal void ActivationChanged(bool nowActive)
@@ -116,14 +110,13 @@ namespace UnityEngine
 
         bool Gather(Type type, bool includeInactive, List<Component> found, bool first)
         {
-            if (!includeInactive && !ActiveChain()) return false;
+            if (!includeInactive && !activeInHierarchy) return false;
             foreach (var c in components)
                 if (!c.destroyed && type.IsInstanceOfType(c)) { found.Add(c); if (first) return true; }
             foreach (var ch in tr.children)
                 if (ch.gameObject.Gather(type, includeInactive, found, first) && first) return true;
             return false;
         }
-        bool ActiveChain() { return active && (tr.parent == null || tr.parent.gameObject.ActiveChain()); }
 
         // Scene objects in tree order (roots in creation order, children in sibling order).
         internal static List<GameObject> SceneObjects(bool activeOnly)
@@ -197,7 +190,7 @@ namespace UnityEngine
             if (copy.activeInHierarchy)
             {
                 var list = new List<GameObject>();
-                Collect(copy, list);
+                Walk(copy, list, false);
                 foreach (var g in list) if (g.activeInHierarchy) g.ActivationChanged(true);
             }
             return copy;
