@@ -106,6 +106,7 @@ public class AnimBookCardPlayer : BookCardPlayer
     {
         if ("OK" == name && !isClick && isInteract)
         {
+            isClick = true;
             LuaUtil.CallMethod("AnimBookPlayer", "Play", bookId, index, this);
         }
 

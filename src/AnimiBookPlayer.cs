@@ -126,6 +126,8 @@ public class AnimiBookPlayer
             timer = new Timer(false, 0.5f);
             timer.AddListener((Timer tmpTimer, float flaot) =>
             {
+                if (cardInfo != null && cardInfo.State == BookCardState.NOT_LOAD)
+                    bookLoader.LoadBookPage(index);
                 if (bookCardPlayers[index] != null)
                 {
                     LuaUtil.CallMethod("AnimBookReadCtrl", "CloseLoadWait");
@@ -303,8 +305,7 @@ public class AnimiBookPlayer
 
         if (bookCardPlayers != null)
         {
-            // Stops at Length - 1, so the last slot is not destroyed by this loop.
-            for (int i = 0; i < bookCardPlayers.Length - 1; i++)
+            for (int i = 0; i < bookCardPlayers.Length; i++)
             {
                 if (bookCardPlayers[i] != null && bookCardPlayers[i].gameObject != null)
                 {

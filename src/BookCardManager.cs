@@ -43,6 +43,7 @@ public class BookCardInfo
         if (State == BookCardState.NOT_LOAD)
         {
             buff = null;
+            failTime = 0;
             State = BookCardState.LOADING;
 
             cardUrl = GetUrl(CardID);

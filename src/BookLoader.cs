@@ -46,7 +46,7 @@ public class BookLoader
                 this.bookPageIndex = i + 1;
                 bookCardInfo.Load((bool isDone) =>
                 {
-                    LoadBookPage(bookId, bookNum, bookPageIndex);
+                    LoadBookPage(bookId, bookNum, this.bookPageIndex);
                 });
                 break;
             }

@@ -23,6 +23,7 @@ public class HistroyReadCtrl_LuaCommunication : SingetonMono<HistroyReadCtrl_Lua
     {
 
         this.name = "[HistroyReadCtrl_LuaCommunication]";
+        histroyUpdateBookGridPosId = 0;
 
         moveRect = GameObject.Find("UICanvas/HistroyReadPage/histroyRead_BookTab/mask/bookRectMove").GetComponent<RectTransform>();
         bookGrid = GameObject.Find("UICanvas/HistroyReadPage/histroyRead_BookTab/mask/bookRectMove/bookGrid").GetComponent<GridLayoutGroup>();

@@ -37,6 +37,7 @@ public class ImgInfo
         if (State != ImgState.NOT_LOAD)
             return;
         Buff = null;
+        failTime = 0;
         State = ImgState.LOADING;
         // First attempt gets a 12 second timeout and a 16 KB response buffer; retries use 5
         // seconds.

@@ -52,10 +52,10 @@ public class LuaLoader : Singleton<LuaLoader>
 		{
 			if (luaFilePaths[i] != null)
 			{
-				// Matching uses the path without ".bytes" and a suffix test, so the first listed
-				// path ending in name wins.
+				// Matching uses the path without ".bytes" and a suffix test after a "/", so the first
+				// listed path ending in the whole name wins.
 				string value = luaFilePaths[i].Replace(".bytes", string.Empty);
-				if (!string.IsNullOrEmpty(value) && value.EndsWith(name))
+				if (!string.IsNullOrEmpty(value) && value.EndsWith("/" + name))
 				{
 					return luaFilePaths[i];
 				}

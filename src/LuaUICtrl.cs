@@ -72,9 +72,9 @@ public class LuaUICtrl : UICtrl
     public override void Remove()
     {
 
-        // Remove is ignored on a page that is not open, so the script's OnRemove never fires for
-        // it.
-        if (!IsOpen)
+        // Remove is ignored on a page that was never created, so the script's OnRemove never
+        // fires for it.
+        if (uiState == UIState.IDLE)
         {
             return;
         }

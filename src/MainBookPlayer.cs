@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Load state of one page prefab of a book; tracks NOT_LOAD, LOADING and LOADED so a page is
-/// requested only once.
+/// Load state of one page prefab of a book; tracks NOT_LOAD, LOADING and LOADED so a kept page is
+/// requested only once; a page destroyed outside the three-page window goes back to NOT_LOAD.
 /// </summary>
 public class MainBookCardInfo
 {
@@ -272,7 +272,10 @@ public class MainBookPlayer
             else
             {
                 if (bookCardPlayers[i] != null)
+                {
                     ResourceMgr.Instance.DestroyObject(bookCardPlayers[i].gameObject, false);
+                    FindMainBookCardInfo(i).State = BookCardState.NOT_LOAD;
+                }
             }
         }
     }

@@ -65,6 +65,7 @@ public class MainsCtrl_LuaCommunication : SingetonMono<MainsCtrl_LuaCommunicatio
         // UpdateCurSelectBtnHot uses this without a null check, so something must hold focus when
         // Init runs.
         histroySelectTargetHot = EventSystem.current.currentSelectedGameObject;
+        histroySelectTargetHot.transform.parent.FindChild("hot").gameObject.SetActive(true);
     }
 
     public void Update()

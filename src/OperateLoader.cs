@@ -45,7 +45,7 @@ public class OperateLoader
         this.onCallback = onCallback;
 
         // Restarting from index 0 is enough because LoadImgInfos skips images whose state is no
-        // longer NONE.
+        // longer NOT_LOAD.
         if (state == OperateState.LOAD_DATA_END)
         {
             imgLoadIndex = 0;
@@ -81,8 +81,8 @@ public class OperateLoader
 
                     //2、对json结果进行解析
                     var jsonSkus = LitJson.JsonMapper.ToObject(httpresultdata.Response.Content);
-                    // A non-zero code skips parsing but still reaches LOAD_DATA_END below with an
-                    // empty layout list.
+                    // A non-zero code skips parsing and returns with state left at NONE, so the
+                    // next call starts over.
                     if (int.Parse(jsonSkus["code"].ToString()) == 0)
                     {
                         //版本号对比
@@ -226,8 +226,10 @@ public class OperateLoader
                             Debug.Log("运营推荐位数据不存在");
                         }
                     }
-                    // Reached on any 200 response, even with a non-zero code; other status codes
-                    // never call the callback.
+                    else
+                        return;
+                    // Reached on a 200 response with code 0; other answers never call the
+                    // callback.
                     state = OperateState.LOAD_DATA_END;
 
                     //操作待加载的列表
@@ -242,7 +244,7 @@ public class OperateLoader
 
     int imgLoadIndex;
     /// <summary>
-    /// Starts the download of the next image still in NONE, and continues from its completion
+    /// Starts the download of the next image still in NOT_LOAD, and continues from its completion
     /// callback instead of recursing over the list. The index argument goes unused; the
     /// imgLoadIndex field drives it.
     /// </summary>
@@ -440,7 +442,7 @@ public class OperateLocalLoader
 
     
     /// <summary>
-    /// Images are gathered in the same order and with the same SP_BOOK_1 rule as the downloader,
+    /// Images are gathered in the same order and with the same SP_BOOK rule as the downloader,
     /// then loaded synchronously.
     /// </summary>
     void LoadData()

@@ -120,9 +120,9 @@ public class SoundManager : MonoBehaviour
             Debug.LogError("Error soundName or clipObj is nil");
             return;
         }
-        // A new entry is added on every call, even when the name already exists; Find then returns
-        // the earliest entry.
-        var soundInfo = AddSoundInfo(soundName, clip);
+        // An entry of that name is reused and given the new clip; otherwise one is added.
+        var soundInfo = SoundDatas.Find(p => p.sound_Name == soundName) ?? AddSoundInfo(soundName, clip);
+        soundInfo.audioClip = clip;
         var soundSource = GetAudioSound();
         soundSource.clip = soundInfo.audioClip;
         soundSource.loop = false;

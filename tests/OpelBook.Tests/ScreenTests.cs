@@ -81,22 +81,22 @@ function TakeCalls() local s = table.concat(Calls, ' ') Calls = {} return s end"
             Assert.Null(other.GetComponent<UIEventListener>());
             Assert.Equal("GeneralTip.OnClick:btn_Sure GeneralTip.OnArrow:Up GeneralTip.OnBack GeneralTip.OnClick:btn_Cancel GeneralTip.OnClick:extra", Calls());
 
-            // Closed, the page lets the keys through and is not removed; opened again it takes them back.
+            // Closed, the page lets the keys through; opened again it takes them back.
             ui.CloseUI("GeneralTip");
             Assert.False(page.activeSelf);
             Key(KeyCode.LeftArrow);
-            ui.RemoveUI("GeneralTip");
             ui.OpenUI("GeneralTip");
             Assert.True(page.activeSelf);
             Key(KeyCode.DownArrow);
             Assert.Equal("GeneralTip.OnClose Shop.OnArrow:Left GeneralTip.OnOpen GeneralTip.OnArrow:Down", Calls());
 
-            // Removed, the view goes and the page can be created again.
+            // Removed after a close, the view goes and the page can be created again.
+            ui.CloseUI("GeneralTip");
             ui.RemoveUI("GeneralTip");
             Frames(1);
             Assert.True(page == null);
             Assert.Equal(UIState.IDLE, tip.UIState);
-            Assert.Equal("GeneralTip.OnClose GeneralTip.OnRemove", Calls());
+            Assert.Equal("GeneralTip.OnClose GeneralTip.OnClose GeneralTip.OnRemove", Calls());
             ui.CreateUI("GeneralTip", false);
             Assert.NotNull(GameObject.Find("UICanvas/GeneralTipPage"));
             Assert.Equal("GeneralTip.OnCreate:GeneralTipPage", Calls());
