@@ -108,23 +108,29 @@ namespace OpelBook.Tests
             Assert.True(RunUntil(() => Rec().Contains("end")));
             Assert.Equal("end7;", Rec());
             Assert.Equal(BookPlayer.BookPlayerState.PLAY_END, BookManager.Instance.StaticBook.GetBookPlayerState());
+            Frames(1);
+            Assert.Empty(Pages());
         }
 
         [Fact]
-        public void PagedBook_RetriesAFailedPage_ThenAsksAgainWhenItIsDue()
+        public void PagedBook_RetriesFailedPages_ThenAsksAgainWhileOneIsDue()
         {
-            ServePage(0);
-            ServePage(2);
+            ServePage(0, 60);
+            ServePage(3);
             Launch("");
             Open("BookRead");
-            BookManager.Instance.StaticBook.Start(root, Book, 3);
+            var book = BookManager.Instance.StaticBook;
+            book.Start(root, Book, 4);
             int tries = 1 + OpelBookContext.TryLoadTime;
-            // Page 1 fails its first try and every retry; the loader goes on to page 2.
-            Assert.True(RunUntil(() => Downloads().Count(n => n == 1) == tries && Downloads().Contains(2)));
-            Assert.Equal(new[] { 0 }, Downloads().Where(n => n != 1 && n != 2));
+            // Pages 1 and 2 fail their first try and every retry; the loader goes on to page 3.
+            Assert.True(RunUntil(() => Playing(0) && Downloads().Count(n => n == 1) == tries && Downloads().Count(n => n == 2) == tries && Downloads().Contains(3)));
+            Assert.Equal(new[] { 0, 3 }, Downloads().Where(n => n != 1 && n != 2));
+            // Turned to while missing, page 1 gets all its tries again (game time held still, so the wait timer does
+            // not ask); put on the server later, the waiting reader asks again and shows it.
+            book.Next();
+            Assert.True(RunUntil(() => Downloads().Count(n => n == 1) == 2 * tries, 5, 0.00001f));
             ServePage(1);
             Assert.True(RunUntil(() => Playing(1)));
-            Assert.Equal(tries + 1, Downloads().Count(n => n == 1));
         }
 
         [Fact]
@@ -201,6 +207,7 @@ namespace OpelBook.Tests
             Frames(15);
             Assert.Equal("", Rec());
             Key(KeyCode.Return);
+            Key(KeyCode.Return);
             Assert.Equal("play7/0;", Rec());
             var cat = Page(0).transform.Find("Cat");
             var dog = Page(0).transform.Find("Dog");
@@ -226,6 +233,8 @@ namespace OpelBook.Tests
             Assert.Equal(1, Page(1).transform.Find("MarkPanel").childCount);
             Assert.True(RunUntil(() => Rec().Contains("end")));
             Assert.Equal("play7/0;end7;", Rec());
+            Frames(1);
+            Assert.Empty(Pages());
         }
 
         [Fact]
@@ -253,6 +262,9 @@ namespace OpelBook.Tests
             Frames(2);
             Assert.Equal(new[] { "1", "2", "3" }, Pages());
 
+            // Previous brings back the page that left the window.
+            book.Previous();
+            Assert.True(RunUntil(() => Playing(1) && Page(0) != null));
             Assert.True(RunUntil(() => Rec().Contains("playbook")));
             Frames(1);
             Assert.Equal(0, root.transform.childCount);

@@ -55,13 +55,18 @@ namespace OpelBook.Tests
         [Fact]
         public void PromotionLayout_DefaultsFailedImageRetriedSameVersionKept()
         {
-            WriteLayout(3);
-            foreach (var name in Images.Where(n => n != "i1")) WriteData("img/" + name + ".png", Png(1));
             Launch();
             var slots = LuaOperateHelper.GetOperateInfos();
             Assert.Equal(Enumerable.Range(0, 10), slots.Select(s => s.Order));
             Assert.All(slots, s => Assert.Equal((int)OperateInfo.OperateType.SP_BOOK, s.Type));
             Assert.NotNull(LuaOperateHelper.FindTex2D("resources/operate/icon_9.png"));
+
+            // No layout on the server yet (a reply with a non-zero code): the next call asks again.
+            Assert.True(RunUntil(() => Hits("/game/opelbook_books") == 1));
+            Frames(5);
+            WriteLayout(3);
+            foreach (var name in Images.Where(n => n != "i1")) WriteData("img/" + name + ".png", Png(1));
+            LuaHttpHelper.SendOperateBooks();
 
             // i1 is missing: tried once and TryLoadTime times more, the rest still loaded, nothing saved.
             Assert.True(RunUntil(() => Hits("/img/i1.png") == 1 + OpelBookContext.TryLoadTime && Hits("/img/k1.png") == 1));
@@ -69,6 +74,11 @@ namespace OpelBook.Tests
             Assert.Equal("", Calls);
             Assert.Equal(-1, Singleton<SerializeHelper>.Instance.GetOperateVersion());
             Assert.Equal(10, LuaOperateHelper.GetOperateInfos().Count);
+
+            // Asked again while it is still missing, it gets all its tries again.
+            LuaHttpHelper.SendOperateBooks();
+            Assert.True(RunUntil(() => Hits("/img/i1.png") == 2 * (1 + OpelBookContext.TryLoadTime)));
+            Frames(5);
 
             // Asked again once the image is there: only it is fetched, then all is saved.
             WriteData("img/i1.png", Png(11));
@@ -81,7 +91,7 @@ namespace OpelBook.Tests
             // Same version on the server: asked with the saved version, nothing changes.
             WriteLayout(3, "changed");
             LuaHttpHelper.SendOperateBooks();
-            Assert.True(RunUntil(() => Hits("/game/opelbook_books") == 2));
+            Assert.True(RunUntil(() => Hits("/game/opelbook_books") == 3));
             Frames(5);
             Assert.Equal("version=3", Server.Requests.Last(h => h.Path == "/game/opelbook_books").Query);
             Assert.Equal("OnOperateBooksEnd();", Calls);
