@@ -91,6 +91,7 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Assert.Same(Go(Books + "100001/100001"), Selected);
             Frames(20);
             Assert.Equal(-320f, X(Strip));
+            Assert.True(Lit(Books + "100001"));
 
             Focus(Books + "200001/200001");
             Frames(20);
@@ -215,6 +216,15 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Assert.True(Lit(History + "/bookGrid/200001"));
             Assert.False(Lit(History + "/bookGrid/100001"));
             Assert.Equal(1f, Scale(History + "/bookGrid/100001"), 3);
+
+            // Made again and focused on the same book, the row is laid out again.
+            ui.RemoveUI("HistroyRead");
+            Frames(1);
+            ui.CreateUI("HistroyRead", false);
+            HistroyReadCtrl_LuaCommunication.Instance.Init();
+            Focus(History + "/bookGrid/200001/200001");
+            Frames(20);
+            Assert.Equal(-600f, X(History));
         }
 
         [Fact]
@@ -440,8 +450,9 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Frames(10);
             Assert.Empty(Playing());
             SoundManager.Instance.PlaySound("again", (AudioClip)AssetFiles.Read("again.wav", new byte[] { 1 }));
+            SoundManager.Instance.PlaySound("again", (AudioClip)AssetFiles.Read("gong.wav", new byte[] { 1 }));
             SoundManager.Instance.PlaySound("again");
-            Assert.Equal(2, Playing().Length);
+            Assert.Equal(new[] { "again", "gong", "gong" }, Playing().Select(c => c.name));
         }
     }
 }

@@ -59,7 +59,8 @@ namespace OpelBook.Tests
         public void StartOnBundlePath()
         {
             StartServer();
-            Publish((LuaAsset, Shipped("Lua/GameFacde.lua") + "\nfunction GameFacde.Hot() return 'updated' end\n"));
+            Publish((LuaAsset, Shipped("Lua/GameFacde.lua") + "\nfunction GameFacde.Hot() return 'updated' end\n"),
+                ("resources/@lua/_lua/animbookreadctrl.bytes", "AnimBookReadCtrl = {}"));
             SaveUrls(HotKey, Url + "/");
             BuildLaunchScene();
             var texts = new HashSet<string>();
@@ -73,6 +74,7 @@ namespace OpelBook.Tests
             Assert.Equal(1f, GameObject.Find("UICanvas/LaunchPage/bar").GetComponent<Slider>().value);
             Assert.True(File.Exists(Path.Combine(WritePath, LuaAsset)));
             Assert.Equal("updated", LuaUtil.CallMethod("GameFacde", "Hot")[0]);
+            Assert.Null(LuaLoader.Instance.LoadLuaBytesByName("BookReadCtrl.lua"));
             AssertStarted();
             Assert.True(RunUntil(() => Server.Requests.Count(h => h.Path == "/game/opelbook_url") == 2));
             Key(KeyCode.Escape);
