@@ -1,6 +1,8 @@
 // Stand-in for ToLua's LuaState, LuaFunction and LuaException: a Lua VM over MoonSharp, C# objects passed both ways as userdata.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Interop;
@@ -25,7 +27,7 @@ namespace LuaInterface
             // MoonSharp takes any UnityEngine.* type for a Unity player and would look for the player's
             // script assets: its platform detection is marked done, leaving the plain .NET defaults.
             typeof(PlatformAutoDetector).GetField("m_AutoDetectionsDone", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, true);
-            UserData.RegistrationPolicy = InteropRegistrationPolicy.Automatic;
+            UserData.RegistrationPolicy = new DelegatePolicy();
         }
 
         public LuaState()
@@ -181,6 +183,36 @@ namespace LuaInterface
                 }
             }
             return UserData.CreateStatic(type);
+        }
+
+        // As ToLua's delegate factory: a Lua function passed where a method of a class that Lua reaches takes a
+        // delegate (the handlers the code takes return nothing) becomes that delegate, calling the function with its arguments.
+        class DelegatePolicy : MoonSharp.Interpreter.Interop.RegistrationPolicies.IRegistrationPolicy
+        {
+            public bool AllowTypeAutoRegistration(Type type)
+            {
+                return true;
+            }
+
+            public IUserDataDescriptor HandleRegistration(IUserDataDescriptor newDescriptor, IUserDataDescriptor oldDescriptor)
+            {
+                foreach (MethodInfo m in newDescriptor.Type.GetMethods())
+                {
+                    foreach (Type d in m.GetParameters().Select(p => p.ParameterType).Where(t => t.IsSubclassOf(typeof(Delegate)) && !t.ContainsGenericParameters))
+                    {
+                        Script.GlobalOptions.CustomConverters.SetScriptToClrCustomConversion(DataType.Function, d, v => ToDelegate(v.Function, d));
+                    }
+                }
+                return InteropRegistrationPolicy.Automatic.HandleRegistration(newDescriptor, oldDescriptor);
+            }
+
+            static Delegate ToDelegate(Closure f, Type type)
+            {
+                var args = type.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
+                Expression call = Expression.Call(Expression.Constant(f), typeof(Closure).GetMethod("Call", new[] { typeof(object[]) }),
+                    Expression.NewArrayInit(typeof(object), args.Select(a => Expression.Convert(a, typeof(object)))));
+                return Expression.Lambda(type, call, args).Compile();
+            }
         }
 
         // require reads through LuaFileUtils.Instance, the way ToLua's loader does.
