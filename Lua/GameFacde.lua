@@ -1,5 +1,6 @@
 -- Entry script: the tables the C# start calls, the page list and the home page's first focus.
-GameFacde = {}
+-- The start table; what it does not hold is looked up on the C# GameFacde (GameFacde.Instance).
+GameFacde = setmetatable({}, { __index = GameFacde })
 CtrlManager = {}
 MainsCtrl = {}
 
@@ -11,7 +12,9 @@ local pages = {
     { "BookRead", 3 }, { "AnimBookRead", 3 }, { "Shop", 4 }, { "GeneralTip", 5 },
 }
 
+-- GameFacde.Start calls this right after making the pay root: the account manager starts here.
 function GameFacde.Init()
+    ValvobexAccountManager.Instance:Init()
 end
 
 function CtrlManager.Init()

@@ -112,9 +112,9 @@ function ProbeArg(i) return last[i] end";
             scene.logintxt = NewText("login");
             Frames(1);
 
+            AndroidSide.GartaTiaAdapter.SetNextPaid();
             Key(KeyCode.LeftArrow);
-            Assert.True(RunUntil(() => scene.txt.text.Contains("{\"back\":\"0\"}")));
-            scene.txt.text = "";
+            Assert.True(RunUntil(() => scene.txt.text.Contains("支付成功:{\"back\":\"1\"}")));
             Engine.PressMouseButton(0);
             Assert.True(RunUntil(() => scene.txt.text.Contains("{\"back\":\"0\"}")));
 

@@ -113,6 +113,16 @@ namespace OpelBook.Tests
             Assert.True(RunUntil(Started, 5));
             Assert.Null(GameObject.Find("UICanvas/LaunchPage"));
             AssertStarted();
+
+            // The scripts reach each job's start by name, passing their functions where the C# takes delegates.
+            Lua.DoString(@"ShopCtrl_LuaCommunication.Instance:Init()
+LuaHttpHelper.SendBuy(1, 1)
+LuaSceneHelper.LoadScene('Game')
+GameFacde.Instance.Book:Update()
+GameFacde.Instance.Pool:InitGameObject(function(p, done) end)
+BatchPrefabLoader.New():LoadPrefabs({ 'resources/ui/shoppage.prefab' }, function(objs) loaded = objs[0].name end)
+assert(loaded == 'ShopPage' and LuaSceneHelper.LoadSceneName == 'Game')");
+            Assert.Equal("[ShopCtrl_LuaCommunication]", ShopCtrl_LuaCommunication.Instance.name);
         }
 
         [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace PelreTec.SDK.Pay
 {
     /// <summary>
-    /// The pay side's object in the scene ("ValvobexPayRoot"): starts the pay and account managers
+    /// The pay side's object in the scene ("ValvobexPayRoot"): starts the pay manager
     /// and takes the answers the Android bridges send to it by name (UnitySendMessage).
     /// </summary>
     public class ValvobexPayRootComponent : MonoBehaviour
@@ -13,7 +13,6 @@ namespace PelreTec.SDK.Pay
             // The bridges answer this object by name, so it must outlive scene changes.
             DontDestroyOnLoad(gameObject);
             ValvobexPayManager.Instance.Init();
-            Singleton<ValvobexAccountManager>.Instance.Init();
         }
 
         public void PayCallback(string jsonResult)
