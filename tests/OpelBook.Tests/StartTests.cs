@@ -75,6 +75,10 @@ namespace OpelBook.Tests
             Assert.Equal("updated", LuaUtil.CallMethod("GameFacde", "Hot")[0]);
             AssertStarted();
             Assert.True(RunUntil(() => Server.Requests.Count(h => h.Path == "/game/opelbook_url") == 2));
+            // The launch page stays below the home page; its bar takes no focus.
+            Frames(20);
+            Key(KeyCode.DownArrow);
+            Assert.Equal("btn_Study", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
             Key(KeyCode.Escape);
             Assert.False(Engine.QuitRequested);
         }

@@ -124,6 +124,9 @@ namespace UnityEngine
                 case Text tx:
                     tx.text = value.Replace('_', ' ');
                     break;
+                case Selectable se when type == typeof(Selectable):
+                    se.navigation = new Navigation { mode = (Navigation.Mode)Enum.Parse(typeof(Navigation.Mode), value) };
+                    break;
                 case Slider sl:
                     sl.value = At(f, 0);
                     break;
