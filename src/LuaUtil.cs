@@ -24,6 +24,7 @@ public static class LuaUtil
 
     /// <summary>
     /// Points one explicit navigation direction of from's Selectable at to: 1 up, 2 down, 3 left, 4 right.
+    /// A Selectable switched to explicit keeps its automatic neighbours in the other directions.
     /// </summary>
     public static void BuildNavigation(GameObject from, GameObject to, int direction)
     {
@@ -34,6 +35,13 @@ public static class LuaUtil
         }
         Selectable target = to != null ? to.GetComponent<Selectable>() : null;
         Navigation nav = select.navigation;
+        if (nav.mode != Navigation.Mode.Explicit)
+        {
+            nav.selectOnUp = select.FindSelectableOnUp();
+            nav.selectOnDown = select.FindSelectableOnDown();
+            nav.selectOnLeft = select.FindSelectableOnLeft();
+            nav.selectOnRight = select.FindSelectableOnRight();
+        }
         nav.mode = Navigation.Mode.Explicit;
         switch (direction)
         {

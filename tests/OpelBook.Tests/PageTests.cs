@@ -91,6 +91,10 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Assert.Same(Go(Books + "100001/100001"), Selected);
             Frames(20);
             Assert.Equal(-320f, X(Strip));
+            Key(KeyCode.DownArrow);
+            Assert.Same(Go("MainsPage/Down/BookTab/Study/btn_Study"), Selected);
+            Key(KeyCode.LeftArrow);
+            Assert.Same(Go("MainsPage/Down/BookTab/DoMe/btn_DoMe"), Selected);
 
             Focus(Books + "200001/200001");
             Frames(20);
