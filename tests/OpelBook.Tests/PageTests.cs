@@ -156,6 +156,8 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Assert.True(Lit(Themes + "102") && Go(Themes + "102/select").activeSelf);
             Assert.Equal(-75f, Go(Themes + "101/title").GetComponent<RectTransform>().anchoredPosition.y);
             Assert.Equal(-85f, Go(Themes + "102/title").GetComponent<RectTransform>().anchoredPosition.y);
+            Key(KeyCode.UpArrow);
+            Assert.Same(Go(Row + "/BookGrid/100001/100001"), Selected);
 
             Focus(Row + "/BookGrid/200001/200001");
             Frames(20);
