@@ -15,6 +15,9 @@ namespace OpelBook.Example
     /// </summary>
     public static class Program
     {
+        // One port on every run, so the address list the app stored in an earlier run still reaches the server.
+        const int ServerPort = 8642;
+
         public static int Main(string[] args)
         {
             string url = null;
@@ -28,7 +31,7 @@ namespace OpelBook.Example
                 string data = Path.Combine(AppContext.BaseDirectory, "ServerData");
                 Directory.CreateDirectory(data);
                 server = new OpelBook.Server.OpelBookServer(data);
-                url = server.Start();
+                url = server.Start(ServerPort);
             }
             Console.WriteLine("server " + url);
             OpelBookContext.AppUrl = url;
