@@ -92,6 +92,10 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Frames(20);
             Assert.Equal(-320f, X(Strip));
             Assert.True(Lit(Books + "100001"));
+            Key(KeyCode.DownArrow);
+            Assert.Same(Go("MainsPage/Down/BookTab/Study/btn_Study"), Selected);
+            Key(KeyCode.LeftArrow);
+            Assert.Same(Go("MainsPage/Down/BookTab/DoMe/btn_DoMe"), Selected);
 
             Focus(Books + "200001/200001");
             Frames(20);
@@ -153,6 +157,8 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Assert.True(Lit(Themes + "102") && Go(Themes + "102/select").activeSelf);
             Assert.Equal(-75f, Go(Themes + "101/title").GetComponent<RectTransform>().anchoredPosition.y);
             Assert.Equal(-85f, Go(Themes + "102/title").GetComponent<RectTransform>().anchoredPosition.y);
+            Key(KeyCode.UpArrow);
+            Assert.Same(Go(Row + "/BookGrid/100001/100001"), Selected);
 
             Focus(Row + "/BookGrid/200001/200001");
             Frames(20);
