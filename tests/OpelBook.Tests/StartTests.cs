@@ -194,10 +194,12 @@ namespace OpelBook.Tests
             Assert.True(RunUntil(Started, 5));
             Key(KeyCode.Escape);
             Assert.False(Engine.QuitRequested);
+            Singleton<SerializeHelper>.Instance.SetBookReadNumber(7);
             Key(KeyCode.Home);
             Assert.True(Engine.QuitRequested);
 
             Engine.Reset();
+            Assert.Equal(1, Singleton<SerializeHelper>.Instance.GetBookReadNumber().bookReadData.Single().readCount);
             OpelBookContext.LuaFileByAB = true;
             SaveUrls(HotKey, "http://127.0.0.1:9/");
             BuildLaunchScene();

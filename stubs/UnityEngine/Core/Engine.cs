@@ -73,6 +73,7 @@ namespace UnityEngine
             QuitRequested = true;
             foreach (var mb in behaviours.ToArray())
                 if (!mb.destroyed && mb.gameObject.InScene) mb.Call("OnApplicationQuit");
+            PlayerPrefs.Save();
         }
 
         // Back to a fresh start: every object gone at once, clocks, input and queues cleared.
