@@ -16,7 +16,8 @@ namespace OpelBook.Server
 {
     /// <summary>
     /// Answers the paths the game calls from its records and from the data folder: operate.json (promotion layout
-    /// with its version), cards.json (days per card, optional), and serves every other path as a file of the folder
+    /// with its version), cards.json (days per card, optional), urls/<game>/<channel>.txt (address list, one a line),
+    /// and serves every other path as a file of the folder
     /// (version.txt, fileList.txt and hot-update files, 1920x1080/ page bundles, images) or 404.
     /// </summary>
     public class OpelBookServer
@@ -32,7 +33,8 @@ namespace OpelBook.Server
             public int Reads;
         }
 
-        /// <summary>State: 0 issued, 1 paid, 2 not paid (as reported through /tongji/order).</summary>
+        /// <summary>State: 0 issued, else as reported through /tongji/order (1 paid, 2 not paid); only the billing
+        /// provider's notice makes it Paid.</summary>
         public class Order
         {
             public string No;
@@ -42,6 +44,7 @@ namespace OpelBook.Server
             public int Price;
             public int Days;
             public int State;
+            public bool Paid;
         }
 
         public class Hit
@@ -65,7 +68,6 @@ namespace OpelBook.Server
         HttpListener listener;
 
         public string BaseUrl { get; private set; }
-        public string DataFolder { get { return root; } }
 
         public OpelBookServer(string dataFolder)
         {
@@ -117,9 +119,19 @@ namespace OpelBook.Server
             return Requests.Where(h => h.Method == "POST" && h.Path == path).Select(h => h.Body).ToList();
         }
 
-        public User FindUser(string name)
+        /// <summary>The billing provider's notice that an order is paid, made here only by a test's own call: the order's
+        /// days are added once.</summary>
+        public void BillingNotice(string no)
         {
-            lock (gate) return users.TryGetValue(name ?? "", out var u) ? u : null;
+            lock (gate)
+            {
+                var order = orders.Single(o => o.No == no);
+                if (order.Paid) return;
+                order.Paid = true;
+                var user = users[order.User];
+                var from = user.PaidUntil > DateTime.UtcNow ? user.PaidUntil : DateTime.UtcNow;
+                user.PaidUntil = from.AddDays(order.Days);
+            }
         }
 
         void Serve(HttpListenerContext ctx)
@@ -144,7 +156,7 @@ namespace OpelBook.Server
                     return;
                 }
                 string file = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(path).TrimStart('/')));
-                if (file.StartsWith(root + Path.DirectorySeparatorChar) && File.Exists(file))
+                if (File.Exists(file))
                     Send(res, 200, ContentType(file), File.ReadAllBytes(file));
                 else
                     Send(res, 404, "text/plain", Encoding.UTF8.GetBytes("not found: " + path));
@@ -176,7 +188,7 @@ namespace OpelBook.Server
             }
         }
 
-        /// <summary>Query fields, then body fields: a JSON object or a url-encoded form. Authorization Basic gives "auth".</summary>
+        /// <summary>Query fields, then body fields: a JSON object or a url-encoded form.</summary>
         static Dictionary<string, string> Fields(HttpListenerRequest req, string body)
         {
             var f = new Dictionary<string, string>();
@@ -193,9 +205,6 @@ namespace OpelBook.Server
                 var form = HttpUtility.ParseQueryString(b);
                 foreach (string k in form.AllKeys) if (k != null) f[k] = form[k];
             }
-            string auth = req.Headers["Authorization"];
-            if (auth != null && auth.StartsWith("Basic "))
-                f["auth"] = Encoding.Latin1.GetString(Convert.FromBase64String(auth.Substring(6))).TrimEnd(':');
             return f;
         }
 
@@ -230,7 +239,9 @@ namespace OpelBook.Server
             {
                 case "/game/opelbook_url":
                     if (Get(f, "game") == "" || Get(f, "channel") == "") return Fail(1, "game and channel wanted");
-                    return Ok(new JsonObject { ["urls"] = new JsonArray(BaseUrl + "/") });
+                    string list = Path.Combine(root, "urls", Get(f, "game"), Get(f, "channel") + ".txt");
+                    var urls = File.Exists(list) ? File.ReadAllLines(list).Where(u => u.Trim() != "") : new[] { BaseUrl + "/" };
+                    return Ok(new JsonObject { ["urls"] = new JsonArray(urls.Select(u => (JsonNode)u.Trim()).ToArray()) });
                 case "/game/opelbook_books":
                     return Layout(Get(f, "version"));
                 case "/tongji/eye_protect":
@@ -239,10 +250,9 @@ namespace OpelBook.Server
                 case "/tongji/buy_from":
                     return Get(f, "mac") == "" ? Fail(1, "mac wanted") : Ok();
                 case "/tongji/order":
-                    return OrderState(Get(f, "mac"), Get(f, "no"), Get(f, "state"));
+                    return OrderState(Get(f, "no"), Get(f, "state"));
                 case "/opelbook/login":
-                case "/game/orb_login":
-                    return Login(path, Get(f, "username"), Get(f, "mac"), token);
+                    return Login(Get(f, "username"), Get(f, "mac"), token);
                 case "/opelbook/read":
                     if (!int.TryParse(Get(f, "bookid"), out int book)) return Fail(1, "bookid wanted");
                     user.History.Remove(book);
@@ -252,19 +262,14 @@ namespace OpelBook.Server
                 case "/opelbook/record":
                     return Record(user);
                 case "/opelbook/buy_card":
-                    if (Get(f, "username") != "" && Get(f, "username") != user.Name) return Fail(3, "username does not match the token");
                     return NewOrder(user, Get(f, "card"), Get(f, "channel"), Get(f, "price"));
-                case "/qll/buy_goods":
-                    user = users.Values.FirstOrDefault(u => u.Token == Get(f, "auth"));
-                    if (user == null) return Fail(401, "unknown token");
-                    return NewOrder(user, Get(f, "id"), Get(f, "channel"), "0");
                 case "/opelbook/pay_heart":
                     var order = orders.FirstOrDefault(o => o.No == Get(f, "orb_order") && o.User == user.Name);
                     if (order == null) return Fail(3, "unknown order");
-                    if (order.State != 1) return Fail(1, "order not paid");
+                    if (!order.Paid) return Fail(1, "order not paid");
                     return Ok(new JsonObject { ["days"] = Days(user) });
                 case "/opelbook/recharge_status":
-                    return Ok(new JsonObject { ["status"] = orders.Any(o => o.User == user.Name && o.State == 1) ? 1 : 0 });
+                    return Ok(new JsonObject { ["status"] = orders.Any(o => o.User == user.Name && o.Paid) ? 1 : 0 });
             }
             return null;
         }
@@ -299,19 +304,14 @@ namespace OpelBook.Server
         }
 
         /// <summary>A user is known by name, else by MAC; the sign-in token must be present.</summary>
-        string Login(string path, string name, string mac, string signInToken)
+        string Login(string name, string mac, string signInToken)
         {
             string key = name != "" ? name : mac;
             if (key == "" || signInToken == "") return Fail(1, "user and sign-in token wanted");
             if (!users.TryGetValue(key, out var user))
                 users[key] = user = new User { Name = key, Token = Guid.NewGuid().ToString("N") };
             if (mac != "") user.Mac = mac;
-            if (path == "/opelbook/login") return Ok(new JsonObject { ["token"] = user.Token, ["days"] = Days(user) });
-            return Ok(new JsonObject
-            {
-                ["token"] = user.Token, ["login"] = 1, ["nickname"] = user.Name, ["avatar"] = "",
-                ["avatar_large"] = "", ["sex"] = 0, ["username"] = user.Name
-            });
+            return Ok(new JsonObject { ["token"] = user.Token, ["days"] = Days(user) });
         }
 
         static int Days(User user)
@@ -337,20 +337,12 @@ namespace OpelBook.Server
             return Ok(new JsonObject { ["orb_order"] = order.No });
         }
 
-        /// <summary>The client reports the billing answer: state 1 marks the order paid (once) and adds its days.</summary>
-        string OrderState(string mac, string no, string state)
+        /// <summary>The client reports the billing answer: the state is recorded only; it grants nothing.</summary>
+        string OrderState(string no, string state)
         {
             var order = orders.FirstOrDefault(o => o.No == no);
             if (order == null || !int.TryParse(state, out int s)) return Fail(2, "unknown order");
-            var user = users[order.User];
-            if (mac != "" && user.Mac != null && mac != user.Mac) return Fail(3, "order of another device");
-            if (order.State == 1) return Ok();
             order.State = s;
-            if (s == 1)
-            {
-                var from = user.PaidUntil > DateTime.UtcNow ? user.PaidUntil : DateTime.UtcNow;
-                user.PaidUntil = from.AddDays(order.Days);
-            }
             return Ok();
         }
 

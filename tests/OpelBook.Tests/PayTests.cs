@@ -92,6 +92,10 @@ namespace OpelBook.Tests
             Assert.Equal(0, Hits("/opelbook/pay_heart"));
             Assert.Equal("InitLimitTime(0);", Calls);
             Assert.Equal(0, Account.GetDays());
+
+            // The report is recorded only: state 1 for the unpaid order gives no days.
+            LuaHttpHelper.SendOrderState(order.No, 1);
+            Assert.True(RunUntil(() => Server.Orders.Single().State == 1));
             Assert.True(Server.Users.Single().PaidUntil < DateTime.UtcNow);
         }
 
@@ -102,6 +106,8 @@ namespace OpelBook.Tests
             SignInThroughBuy();
             AndroidSide.GartaTiaAdapter.SetNextPaid();
             LuaHttpHelper.SendBuy(2, 2);
+            Assert.True(Wait("Remove(Shop)"));
+            Server.BillingNotice(Server.Orders.Single().No);
             Assert.True(Wait("ReFreshLimitTime"), Calls);
             Assert.Equal("InitLimitTime(0);Remove(Shop);ReFreshLimitTime(365);", Calls);
             var order = Server.Orders.Single();

@@ -150,13 +150,17 @@ namespace OpelBook.Tests
         public void AddressListsStoredRotatedAndDefaulted()
         {
             StartServer();
+            WriteData("urls/OpelBook/package.txt", "http://m1.example/\nhttp://m2.example/\n");
             var urls = UrlManager.Instance;
             string hotDefault = urls.HotResUrl, bookDefault = urls.BookResUrl;
             Assert.Equal(Singleton<SerializeHelper>.Instance.GetResLoadUrl(), hotDefault);
             Assert.EndsWith(".example/Packet/OpelBook2/Book/", bookDefault);
             urls.Init();
             Assert.True(RunUntil(() => PlayerPrefs.HasKey(HotKey) && PlayerPrefs.HasKey(BookKey)));
-            Assert.Equal(Url + "/", urls.HotResUrl);
+            // Two mirrors stored for the package: one each frame; none stored for the channel: the server's own address.
+            string first = urls.HotResUrl;
+            Frames(1);
+            Assert.Equal(new[] { "http://m1.example/", "http://m2.example/" }, new[] { first, urls.HotResUrl }.OrderBy(u => u));
             Assert.Equal(Url + "/", urls.BookResUrl);
             Assert.Contains(Url, PlayerPrefs.GetString(BookKey));
 
