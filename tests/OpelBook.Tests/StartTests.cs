@@ -166,13 +166,17 @@ assert(loaded == 'ShopPage' and LuaSceneHelper.LoadSceneName == 'Game')");
         public void AddressListsStoredRotatedAndDefaulted()
         {
             StartServer();
+            WriteData("urls/OpelBook/package.txt", "http://m1.example/\nhttp://m2.example/\n");
             var urls = UrlManager.Instance;
             string hotDefault = urls.HotResUrl, bookDefault = urls.BookResUrl;
             Assert.Equal(Singleton<SerializeHelper>.Instance.GetResLoadUrl(), hotDefault);
             Assert.EndsWith(".example/Packet/OpelBook2/Book/", bookDefault);
             urls.Init();
             Assert.True(RunUntil(() => PlayerPrefs.HasKey(HotKey) && PlayerPrefs.HasKey(BookKey)));
-            Assert.Equal(Url + "/", urls.HotResUrl);
+            // Two mirrors stored for the package: one each frame; none stored for the channel: the server's own address.
+            string first = urls.HotResUrl;
+            Frames(1);
+            Assert.Equal(new[] { "http://m1.example/", "http://m2.example/" }, new[] { first, urls.HotResUrl }.OrderBy(u => u));
             Assert.Equal(Url + "/", urls.BookResUrl);
             Assert.Contains(Url, PlayerPrefs.GetString(BookKey));
 
@@ -210,10 +214,12 @@ assert(loaded == 'ShopPage' and LuaSceneHelper.LoadSceneName == 'Game')");
             Assert.True(RunUntil(Started, 5));
             Key(KeyCode.Escape);
             Assert.False(Engine.QuitRequested);
+            Singleton<SerializeHelper>.Instance.SetBookReadNumber(7);
             Key(KeyCode.Home);
             Assert.True(Engine.QuitRequested);
 
             Engine.Reset();
+            Assert.Equal(1, Singleton<SerializeHelper>.Instance.GetBookReadNumber().bookReadData.Single().readCount);
             OpelBookContext.LuaFileByAB = true;
             SaveUrls(HotKey, "http://127.0.0.1:9/");
             BuildLaunchScene();
