@@ -4,45 +4,33 @@ using UnityEngine;
 namespace PelreZa.HttpNetWork
 {
     /// <summary>
-    /// Init makes (once per scene set, again after the object is gone) the object whose Update hands replies of
-    /// requests made without postToMainThread to their callbacks on the main thread.
+    /// Init makes (once per scene set, again after the object is gone) the object whose Update hands the replies
+    /// of requests to their callbacks on the main thread; a reply that comes after its object is gone is dropped.
     /// </summary>
     public static class HttpNetWorkInitailizer
     {
-        internal static readonly ConcurrentQueue<HttpRequest> Done = new ConcurrentQueue<HttpRequest>();
-        internal static int Generation;
         static HttpNetWorkDispatcher dispatcher;
 
-        static HttpNetWorkInitailizer()
+        public static HttpNetWorkDispatcher Init()
         {
-            Engine.Resetting += () =>
+            if (dispatcher == null)
             {
-                Generation++;
-                HttpRequest stale;
-                while (Done.TryDequeue(out stale))
-                {
-                }
-            };
-        }
-
-        public static void Init()
-        {
-            if (dispatcher != null)
-            {
-                return;
+                var go = new GameObject("[HttpNetWork]");
+                UnityEngine.Object.DontDestroyOnLoad(go);
+                dispatcher = go.AddComponent<HttpNetWorkDispatcher>();
             }
-            var go = new GameObject("[HttpNetWork]");
-            UnityEngine.Object.DontDestroyOnLoad(go);
-            dispatcher = go.AddComponent<HttpNetWorkDispatcher>();
+            return dispatcher;
         }
     }
 
     public class HttpNetWorkDispatcher : MonoBehaviour
     {
+        internal readonly ConcurrentQueue<HttpRequest> Done = new ConcurrentQueue<HttpRequest>();
+
         void Update()
         {
             HttpRequest request;
-            while (HttpNetWorkInitailizer.Done.TryDequeue(out request))
+            while (Done.TryDequeue(out request))
             {
                 request.Finish();
             }

@@ -21,8 +21,8 @@ namespace PelreZa.HttpNetWork
     }
 
     /// <summary>
-    /// One HTTP request, sent on a worker by DoProcess. With postToMainThread the callback is posted to the main
-    /// thread for the next frame; without it the reply waits for the dispatcher HttpNetWorkInitailizer.Init makes.
+    /// One HTTP request, sent on a worker by DoProcess. Its reply goes to the callback on the main thread, from the
+    /// Update of the dispatcher HttpNetWorkInitailizer.Init makes, with postToMainThread or without.
     /// GET parameters go in the query; POST parameters are sent as JSON when Head's Content-Type says json,
     /// otherwise as a url-encoded form. A request that fails to connect answers ResponseCode 0 and the error text.
     /// </summary>
@@ -49,15 +49,13 @@ namespace PelreZa.HttpNetWork
         readonly string url;
         readonly bool post;
         readonly Action<HttpRequest> onDone;
-        readonly bool postToMainThread;
-        int generation;
+        HttpNetWorkDispatcher dispatcher;
 
         public HttpRequest(string url, int function, Action<HttpRequest> onDone, bool postToMainThread)
         {
             this.url = url;
             this.post = function == (int)Function.POST;
             this.onDone = onDone;
-            this.postToMainThread = postToMainThread;
         }
 
         public HttpRequest(string url, METHOND method, Action<HttpRequest> onDone, bool postToMainThread)
@@ -67,7 +65,7 @@ namespace PelreZa.HttpNetWork
 
         public void DoProcess()
         {
-            generation = HttpNetWorkInitailizer.Generation;
+            dispatcher = HttpNetWorkInitailizer.Init();
             Task.Run(Send);
         }
 
@@ -110,20 +108,13 @@ namespace PelreZa.HttpNetWork
                 Response.ResponseCode = 0;
                 Response.Content = e.Message;
             }
-            if (postToMainThread)
-            {
-                Engine.Post(Finish);
-            }
-            else
-            {
-                HttpNetWorkInitailizer.Done.Enqueue(this);
-            }
+            dispatcher.Done.Enqueue(this);
         }
 
-        /// <summary>Runs the callback on the main thread; a reply of a request made before Engine.Reset is dropped.</summary>
+        /// <summary>Runs the callback on the main thread.</summary>
         internal void Finish()
         {
-            if (generation != HttpNetWorkInitailizer.Generation || onDone == null)
+            if (onDone == null)
             {
                 return;
             }
