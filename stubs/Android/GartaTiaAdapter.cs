@@ -34,11 +34,6 @@ namespace AndroidSide
             ValvobexTvPayAdapter.AnswerLogin(context != null);
         }
 
-        public static bool IsLogin()
-        {
-            return context != null && ValvobexTvPayAdapter.isAccount();
-        }
-
         // Answers PayCallback with {"back":..,"order":..}: "1" only for a well-formed request
         // (product id, positive price) after SetNextPaid, else "0".
         public static void Pay(HashMap request)
@@ -57,11 +52,6 @@ namespace AndroidSide
             Debug.Log("GartaTiaAdapter.Pay " + pid + " " + price + " order " + order + (paid ? ": paid" : ": not paid"));
             var result = new Dictionary<string, string> { { "back", paid ? "1" : "0" }, { "order", order } };
             Engine.SendMessage(ValvobexTvPayAdapter.Receiver, "PayCallback", JsonMapper.ToJson(result));
-        }
-
-        public static void exit(bool showDialog)
-        {
-            Application.Quit();
         }
     }
 }

@@ -2,9 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Security.Cryptography;
 using System.Threading;
+using NsHttpClient;
 using UnityEngine;
 
 namespace AutoUpdate
@@ -38,7 +38,7 @@ namespace AutoUpdate
             downProcess = 0;
             Utils.FilePathMgr paths = Utils.FilePathMgr.Instance;
             string writePath = paths.WritePath;
-            new Thread(() => Work(id, url ?? string.Empty, timeOut * 1000, Math.Max(1024, bufSize), writePath, paths))
+            new Thread(() => Work(id, url ?? string.Empty, timeOut, Math.Max(1024, bufSize), writePath, paths))
             {
                 IsBackground = true,
                 Name = "AutoUpdate"
@@ -99,19 +99,19 @@ namespace AutoUpdate
             });
         }
 
-        private void Work(int id, string url, int timeOutMs, int bufSize, string writePath, Utils.FilePathMgr paths)
+        private void Work(int id, string url, int timeOut, int bufSize, string writePath, Utils.FilePathMgr paths)
         {
             string baseUrl = url.EndsWith("/") ? url : url + "/";
             int code;
             SendState(id, AutoUpdateState.auCheckVersionReq);
-            byte[] version = Get(baseUrl + "version.txt", timeOutMs, bufSize, null, out code);
+            byte[] version = Get(baseUrl + "version.txt", timeOut, bufSize, out code);
             if (version == null)
             {
                 SendError(id, AutoUpdateErrorType.auError_NoGetVersion, code);
                 return;
             }
             SendState(id, AutoUpdateState.auGetResListReq);
-            byte[] list = Get(baseUrl + "fileList.txt", timeOutMs, bufSize, null, out code);
+            byte[] list = Get(baseUrl + "fileList.txt", timeOut, bufSize, out code);
             if (list == null)
             {
                 SendError(id, AutoUpdateErrorType.auError_NoGetFileList, code);
@@ -124,7 +124,7 @@ namespace AutoUpdate
             foreach (string line in System.Text.Encoding.UTF8.GetString(list).Split('\n'))
             {
                 string[] parts = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                if (parts.Length < 3 || parts[0].Contains(".."))
+                if (parts.Length < 3)
                 {
                     continue;
                 }
@@ -144,12 +144,7 @@ namespace AutoUpdate
             long done = 0;
             foreach (string[] file in changed)
             {
-                long before = done;
-                byte[] data = Get(baseUrl + file[0], timeOutMs, bufSize, n =>
-                {
-                    done += n;
-                    downProcess = Math.Min(1f, (float)done / total);
-                }, out code);
+                byte[] data = Get(baseUrl + file[0], timeOut, bufSize, out code);
                 if (id != run)
                 {
                     return;
@@ -161,11 +156,10 @@ namespace AutoUpdate
                 }
                 string target = Path.Combine(writePath, file[0]);
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.WriteAllBytes(target + ".tmp", data);
-                File.Move(target + ".tmp", target, true);
+                File.WriteAllBytes(target, data);
                 long size;
                 long.TryParse(file[1], out size);
-                done = before + Math.Max(1, size);
+                done += Math.Max(1, size);
                 downProcess = Math.Min(1f, (float)done / total);
             }
             File.WriteAllBytes(Path.Combine(writePath, "version.txt"), version);
@@ -183,46 +177,34 @@ namespace AutoUpdate
             return Convert.ToHexString(MD5.HashData(data)).ToLower();
         }
 
-        // GET of a whole body; null with the HTTP status (or -1) on failure, time-out or a non-2xx answer.
-        private static byte[] Get(string url, int timeOutMs, int bufSize, Action<int> onRead, out int code)
+        // GET of a whole body through HttpHelper, waited for on the update thread; null with the listener's
+        // end status on failure, time-out or a non-2xx answer.
+        private static byte[] Get(string url, int timeOut, int bufSize, out int code)
         {
-            code = -1;
-            try
+            FileResponse response = new FileResponse(bufSize);
+            HttpHelper.OpenUrl(url, response, null, null, timeOut);
+            response.Ended.Wait();
+            code = (int)response.Status;
+            return response.Status == HttpListenerStatus.hsDone ? response.Body : null;
+        }
+
+        private class FileResponse : HttpClientResponse
+        {
+            public readonly ManualResetEventSlim Ended = new ManualResetEventSlim();
+
+            public FileResponse(int bufSize) : base(bufSize)
             {
-                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
-                req.Timeout = timeOutMs;
-                req.ReadWriteTimeout = timeOutMs;
-                req.Proxy = null;
-                using (HttpWebResponse rep = (HttpWebResponse)req.GetResponse())
-                using (Stream stream = rep.GetResponseStream())
-                using (MemoryStream body = new MemoryStream())
-                {
-                    code = (int)rep.StatusCode;
-                    if (code < 200 || code > 299)
-                    {
-                        return null;
-                    }
-                    byte[] buf = new byte[bufSize];
-                    int n;
-                    while ((n = stream.Read(buf, 0, buf.Length)) > 0)
-                    {
-                        body.Write(buf, 0, n);
-                        if (onRead != null)
-                        {
-                            onRead(n);
-                        }
-                    }
-                    return body.ToArray();
-                }
             }
-            catch (Exception e)
+
+            public byte[] Body
             {
-                HttpWebResponse rep = (e as WebException)?.Response as HttpWebResponse;
-                if (rep != null)
-                {
-                    code = (int)rep.StatusCode;
-                }
-                return null;
+                get { return Bytes; }
+            }
+
+            public override void OnEnd()
+            {
+                base.OnEnd();
+                Ended.Set();
             }
         }
     }

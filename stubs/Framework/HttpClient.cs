@@ -238,8 +238,6 @@ namespace NsHttpClient
             get { return isEnd; }
         }
 
-        public int ErrorCode { get; private set; }
-
         protected byte[] Bytes
         {
             get { lock (body) return body.ToArray(); }
@@ -279,7 +277,6 @@ namespace NsHttpClient
 
         public virtual void OnError(int status)
         {
-            ErrorCode = status;
             this.status = HttpListenerStatus.hsError;
         }
 

@@ -9,15 +9,14 @@ namespace Utils
 {
     public class FilePathMgr : Singleton<FilePathMgr>
     {
-        private string writePath;
         private string madePath;
 
-        // Hot-updated files; a folder under Application.persistentDataPath unless a test or host sets it.
+        // Hot-updated files: a folder under Application.persistentDataPath.
         public string WritePath
         {
             get
             {
-                string path = writePath ?? Path.Combine(Application.persistentDataPath, "res");
+                string path = Path.Combine(Application.persistentDataPath, "res");
                 if (path != madePath)
                 {
                     Directory.CreateDirectory(path);
@@ -25,7 +24,6 @@ namespace Utils
                 }
                 return path;
             }
-            set { writePath = value; }
         }
 
         // The content folders, first match wins: hot-updated files, then the shipped ones.

@@ -1,4 +1,4 @@
-// Stand-in for ToLua's LuaFileUtils: finds and reads script files for LuaState.DoFile and require.
+// Stand-in for ToLua's LuaFileUtils: finds and reads script files for LuaState.DoFile.
 using System;
 using System.IO;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Interop;
-using MoonSharp.Interpreter.Loaders;
 using MoonSharp.Interpreter.Platforms;
 using UnityEngine;
 
@@ -18,7 +17,6 @@ namespace LuaInterface
     public class LuaState : IDisposable
     {
         Script script;
-        DynValue caller;
 
         static LuaState()
         {
@@ -32,7 +30,6 @@ namespace LuaInterface
         {
             script = new Script(CoreModules.Preset_Complete);
             script.Options.DebugPrint = s => Debug.Log(s);
-            script.Options.ScriptLoader = new FileUtilsLoader();
         }
 
         public void Start() { }
@@ -49,7 +46,7 @@ namespace LuaInterface
             {
                 throw new LuaException("cannot open " + fileName);
             }
-            DoString(FileUtilsLoader.Text(bytes), fileName);
+            DoString(System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'), fileName);
         }
 
         public void DoString(string chunk, string chunkName = "LuaState.cs")
@@ -109,12 +106,6 @@ namespace LuaInterface
         internal object[] Call(DynValue func, object[] args)
         {
             var dargs = new List<DynValue>();
-            // C# library functions (require, load...) are called from Lua code, which carries out what they hand back.
-            if (func.Type == DataType.ClrFunction)
-            {
-                dargs.Add(func);
-                func = caller = caller ?? script.DoString("return function(f, ...) return f(...) end");
-            }
             foreach (object arg in args ?? new object[0])
             {
                 dargs.Add(DynValue.FromObject(script, arg));
@@ -181,36 +172,6 @@ namespace LuaInterface
                 }
             }
             return UserData.CreateStatic(type);
-        }
-
-        // require reads through LuaFileUtils.Instance, the way ToLua's loader does.
-        class FileUtilsLoader : ScriptLoaderBase
-        {
-            public static string Text(byte[] bytes)
-            {
-                return System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
-            }
-
-            public override bool ScriptFileExists(string name)
-            {
-                return LuaFileUtils.Instance.ReadFile(name) != null;
-            }
-
-            public override object LoadFile(string file, Table globalContext)
-            {
-                byte[] bytes = LuaFileUtils.Instance.ReadFile(file);
-                if (bytes == null)
-                {
-                    throw new LuaException("module '" + file + "' not found");
-                }
-                return Text(bytes);
-            }
-
-            public override string ResolveModuleName(string modname, Table globalContext)
-            {
-                string file = modname.Replace('.', '/');
-                return ScriptFileExists(file) ? file : null;
-            }
         }
     }
 

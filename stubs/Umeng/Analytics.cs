@@ -20,10 +20,9 @@ namespace Umeng
             }
         }
 
-        // Every call in order; emptied by Engine.Reset. Started/AppKey/ChannelId stay, as the analyser does.
+        // Every call in order; emptied by Engine.Reset. Started/ChannelId stay, as the analyser does.
         public static readonly List<Record> Events = new List<Record>();
         public static bool Started { get; private set; }
-        public static string AppKey { get; private set; }
         public static string ChannelId { get; private set; }
         static bool logEnabled;
 
@@ -44,7 +43,6 @@ namespace Umeng
         public static void StartWithAppKeyAndChannelId(string appKey, string channelId)
         {
             Started = true;
-            AppKey = appKey;
             ChannelId = channelId;
             Keep("StartWithAppKeyAndChannelId", appKey, channelId);
         }

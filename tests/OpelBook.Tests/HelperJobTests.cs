@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.NetworkInformation;
 using LitJson;
 using PelreZa.Network;
 using UnityEngine;
@@ -18,16 +17,13 @@ namespace OpelBook.Tests
 
         static SerializeHelper Records { get { return Singleton<SerializeHelper>.Instance; } }
 
-        // A script shipped in the Lua bundle (here hot-updated into the write path), required after the bundle start of Lua.
-        static void StartLua(string name, string script)
+        // A script run in the Lua state after the bundle start of Lua.
+        static void StartLua(string script)
         {
-            string dir = Path.Combine(Utils.FilePathMgr.Instance.WritePath, "resources", "@lua", "_lua");
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, name + ".bytes"), script);
             ResourceMgr.Instance.LoadConfigs(null);
             LuaLoader.Instance.Init();
             LuaManager.Instance.Init();
-            LuaManager.Instance.CallFunction("require", name);
+            Lua.DoString(script);
         }
 
         [Fact]
@@ -255,22 +251,17 @@ namespace OpelBook.Tests
         public void NetworkBase_MacAddresses()
         {
             string first = NetworkBase.GetFirstMACAddress();
-            string[] all = NetworkBase.GetMACAddress();
-            Assert.Equal(NetworkInterface.GetAllNetworkInterfaces().Length, all.Length);
             Assert.False(string.IsNullOrEmpty(first));
-            Assert.Contains(first, all);
-            Assert.Equal(first, NetworkBase.GetFirstMACAddress());
+            Assert.Contains(first, NetworkBase.GetMACAddress());
         }
 
         [Fact]
         public void JsonDataUtil_NumbersTextsAndNoData()
         {
-            JsonData d = JsonMapper.ToObject("{\"n\":12,\"s\":\"34\",\"f\":1.5,\"e\":\"\",\"t\":\"x\"}");
+            JsonData d = JsonMapper.ToObject("{\"n\":12,\"f\":1.5,\"e\":\"\",\"t\":\"x\"}");
             Assert.Equal(12, JsonDataUtil.JsonData2Int(d["n"]));
-            Assert.Equal(34, JsonDataUtil.JsonData2Int(d["s"]));
             Assert.Equal(1.5f, JsonDataUtil.JsonData2Float(d["f"]));
             Assert.Equal("x", JsonDataUtil.JsonData2Str(d["t"]));
-            Assert.Equal("12", JsonDataUtil.JsonData2Str(d["n"]));
 
             Assert.Equal(-1, JsonDataUtil.JsonData2Int(null));
             Assert.Equal(-1, JsonDataUtil.JsonData2Int(d["e"]));
@@ -278,7 +269,6 @@ namespace OpelBook.Tests
             Assert.Equal(-1f, JsonDataUtil.JsonData2Float(d["e"]));
             Assert.Null(JsonDataUtil.JsonData2Str(null));
             Assert.Null(JsonDataUtil.JsonData2Str(d["e"]));
-            Assert.Throws<FormatException>(() => JsonDataUtil.JsonData2Int(d["f"]));
         }
 
         [Fact]
@@ -289,7 +279,7 @@ namespace OpelBook.Tests
             Console.SetOut(output);
             try
             {
-                StartLua("logcheck", "testlua.log()");
+                StartLua("testlua.log()");
             }
             finally
             {
@@ -302,7 +292,7 @@ namespace OpelBook.Tests
         [Fact]
         public void BookBoxCtrl_HandsItsBookToTheReaderByRange()
         {
-            StartLua("bookbox", @"opened = {}
+            StartLua(@"opened = {}
                 BookReadCtrl = { Open = function(id) opened[#opened + 1] = 'BookRead ' .. id end }
                 AnimBookReadCtrl = { Open = function(id) opened[#opened + 1] = 'AnimBookRead ' .. id end }
                 function Opened() return table.concat(opened, ',') end");

@@ -1,12 +1,11 @@
 using System.Linq;
-using MoonSharp.Interpreter;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
 namespace OpelBook.Tests
 {
-    // Job 9: pages through LuaUIHelper -> UIManager -> LuaUICtrl, with script tables that write down their calls.
+    // Screens: pages through LuaUIHelper -> UIManager -> LuaUICtrl, with script tables that write down their calls.
     public class ScreenTests : World
     {
         const string Script = @"
@@ -43,7 +42,7 @@ function TakeCalls() local s = table.concat(Calls, ' ') Calls = {} return s end"
             OpelBookContext.LuaFileByAB = false;
             BuildLaunchScene();
             Assert.True(RunUntil(() => GameObject.Find("UICanvas/MainsPage") != null, 5));
-            ((Closure)LuaManager.Instance.CallFunction("load", Script)[0]).Call();
+            Lua.DoString(Script);
             var ui = new LuaUIHelper();
             var mgr = SingetonMono<UIManager>.Instance;
             var tip = mgr.FindUICtrl("GeneralTip");

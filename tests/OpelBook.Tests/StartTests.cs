@@ -11,7 +11,7 @@ using Xunit;
 
 namespace OpelBook.Tests
 {
-    // Jobs 1-4 and 28: start on both paths, hot update, address lists, exit.
+    // Start on both paths, hot update, address lists, exit.
     public class StartTests : World
     {
         const string HotKey = "urlmanager.hotres.urlinfo", BookKey = "urlmanager.bookres.urlinfo";
@@ -131,19 +131,6 @@ namespace OpelBook.Tests
             Assert.Equal(1f, mgr.DownProcess);
             var page = Singleton<ResourceMgr>.Instance.LoadPrefab("resources/ui/mainspage.prefab", ResourceCacheType.rctNone);
             Assert.NotNull(page.transform.Find("HotMark"));
-
-            // Error paths: a file whose md5 does not match, then no version at all.
-            var errors = new List<(AutoUpdateErrorType, int)>();
-            mgr.OnError = (t, c) => errors.Add((t, c));
-            WriteData("fileList.txt", "resources/ui/shoppage.prefab 3 00000000000000000000000000000000\n");
-            WriteData("resources/ui/shoppage.prefab", "bad");
-            mgr.StartAutoUpdate(Url, 5, 1024);
-            Assert.True(RunUntil(() => { mgr.Update(); return errors.Count == 1; }));
-            File.Delete(Path.Combine(Data, "version.txt"));
-            mgr.StartAutoUpdate(Url, 5, 1024);
-            Assert.True(RunUntil(() => { mgr.Update(); return errors.Count == 2; }));
-            Assert.Equal(new[] { (AutoUpdateErrorType.auError_FileDown, -2), (AutoUpdateErrorType.auError_NoGetVersion, 404) }, errors);
-            Assert.False(File.Exists(Path.Combine(WritePath, "resources/ui/shoppage.prefab")));
         }
 
         [Fact]

@@ -142,7 +142,7 @@ namespace UnityEngine
         Joystick1Button0 = 350, Joystick1Button1 = 351, Joystick2Button0 = 370,
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { Android = 11 }
 
     public static class Screen
     {

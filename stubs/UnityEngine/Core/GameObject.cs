@@ -136,15 +136,13 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             if (string.IsNullOrEmpty(name)) return null;
-            bool rooted = name.StartsWith("/");
-            var path = name.TrimStart('/');
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
+            int slash = name.IndexOf('/');
+            string first = slash < 0 ? name : name.Substring(0, slash);
             foreach (var g in SceneObjects(true))
             {
-                if (g.name != first || (rooted && g.tr.parent != null)) continue;
+                if (g.name != first) continue;
                 if (slash < 0) return g;
-                var t = g.tr.Find(path.Substring(slash + 1));
+                var t = g.tr.Find(name.Substring(slash + 1));
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
             return null;

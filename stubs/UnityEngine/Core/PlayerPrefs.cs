@@ -23,8 +23,7 @@ namespace UnityEngine
                     var p = line.Split('\t');
                     if (p.Length != 3) continue;
                     string key = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
-                    d[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                        : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                    d[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
                 }
             lock (typeof(PlayerPrefs)) values = d;
         }
@@ -35,8 +34,8 @@ namespace UnityEngine
             lock (typeof(PlayerPrefs))
                 foreach (var kv in Values)
                 {
-                    string t = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                    string v = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                    string t = kv.Value is int ? "i" : "s";
+                    string v = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
                     sb.Append(t).Append('\t').Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(Uri.EscapeDataString(v)).Append('\n');
                 }
             File.WriteAllText(FilePath, sb.ToString());

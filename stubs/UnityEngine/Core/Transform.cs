@@ -44,9 +44,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
-            var q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
+            localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
         }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -70,7 +68,6 @@ namespace UnityEngine
                 if (subtree[i].gameObject.activeInHierarchy != was[i]) subtree[i].gameObject.ActivationChanged(!was[i]);
         }
 
-        public int GetSiblingIndex() { return parentTr == null ? 0 : parentTr.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentTr == null) return;
@@ -79,7 +76,6 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         // Finds a child by name or by a path of names ("a/b/c"), inactive children included.
         public Transform Find(string path)
@@ -88,7 +84,7 @@ namespace UnityEngine
             foreach (var part in path.Split('/'))
             {
                 if (part.Length == 0) continue;
-                t = part == ".." ? t.parentTr : t.children.Find(c => c.gameObject.name == part);
+                t = t.children.Find(c => c.gameObject.name == part);
                 if (t == null) return null;
             }
             return t;

@@ -48,7 +48,6 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
         // Without a normalized time a state already playing goes on; otherwise it starts there.
         public void Play(string stateName, int layer, float normalizedTime)
         {

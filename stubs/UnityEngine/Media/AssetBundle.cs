@@ -1,4 +1,4 @@
-// Stand-in for Unity's AssetBundle: a zip (or a folder) whose entries are assets at their asset paths.
+// Stand-in for Unity's AssetBundle: a zip whose entries are assets at their asset paths.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,26 +36,6 @@ namespace UnityEngine
                 Debug.LogError("AssetBundle.LoadFromMemory: the data is not an asset bundle (" + e.Message + ")");
                 return null;
             }
-        }
-
-        // A zip file, or a folder whose files are the assets.
-        public static AssetBundle LoadFromFile(string path)
-        {
-            if (Directory.Exists(path))
-            {
-                var bundle = new AssetBundle { name = Path.GetFileName(path.TrimEnd('/', '\\')) };
-                foreach (var file in Directory.GetFiles(path, "*", SearchOption.AllDirectories))
-                    bundle.entries[Path.GetRelativePath(path, file).Replace('\\', '/')] = () => File.ReadAllBytes(file);
-                return bundle;
-            }
-            if (!File.Exists(path))
-            {
-                Debug.LogError("Unable to open archive file: " + path);
-                return null;
-            }
-            var b = LoadFromMemory(File.ReadAllBytes(path));
-            if (b != null) b.name = Path.GetFileNameWithoutExtension(path);
-            return b;
         }
 
         public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)

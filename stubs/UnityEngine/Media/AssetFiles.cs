@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-        // By extension: .prefab view, .png/.jpg texture, .wav/.mp3/.ogg clip, anything else text.
+        // By extension: .prefab view, .png texture, .wav/.mp3 clip, anything else text.
         public static Object Read(string assetPath, byte[] data)
         {
             string name = Path.GetFileNameWithoutExtension(assetPath ?? "");
@@ -21,14 +21,11 @@ namespace UnityEngine
                 case ".prefab":
                     return ReadView(name, Encoding.UTF8.GetString(data).TrimStart('\uFEFF'));
                 case ".png":
-                case ".jpg":
-                case ".jpeg":
                     var tex = new Texture2D(8, 8) { name = name };
                     if (!tex.LoadImage(data)) Debug.LogWarning("Image " + assetPath + " could not be read; an 8x8 placeholder is used");
                     return tex;
                 case ".wav":
                 case ".mp3":
-                case ".ogg":
                     return new AudioClip(name, AudioClip.LengthOf(data));
                 default:
                     return new TextAsset(data) { name = name };
@@ -99,9 +96,6 @@ namespace UnityEngine
             var f = Floats(value);
             switch (c)
             {
-                case Transform t when type == typeof(Transform):
-                    t.localPosition = new Vector3(At(f, 0), At(f, 1), At(f, 2));
-                    break;
                 case RectTransform rt:
                     if (f.Length >= 4) rt.sizeDelta = new Vector2(f[2], f[3]);
                     rt.anchoredPosition = new Vector2(At(f, 0), At(f, 1));

@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
-        // Takes the size from a PNG or JPEG header; unreadable data gives Unity's 8x8 placeholder.
+        // Takes the size from a PNG header; unreadable data gives Unity's 8x8 placeholder.
         public bool LoadImage(byte[] data)
         {
             if (ImageSize(data, out int w, out int h)) { width = w; height = h; return true; }
@@ -38,20 +38,6 @@ namespace UnityEngine
                 w = BigEndian(d, 16, 4);
                 h = BigEndian(d, 20, 4);
                 return w > 0 && h > 0;
-            }
-            if (d.Length < 4 || d[0] != 0xFF || d[1] != 0xD8) return false;
-            for (int i = 2; i + 9 < d.Length;)
-            {
-                if (d[i] != 0xFF) { i++; continue; }
-                int m = d[i + 1];
-                if (m == 0xFF || m == 0x01 || m == 0xD8 || (m >= 0xD0 && m <= 0xD7)) { i += m == 0xFF ? 1 : 2; continue; }
-                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
-                {
-                    h = BigEndian(d, i + 5, 2);
-                    w = BigEndian(d, i + 7, 2);
-                    return w > 0 && h > 0;
-                }
-                i += 2 + BigEndian(d, i + 2, 2);
             }
             return false;
         }
@@ -79,7 +65,7 @@ namespace UnityEngine
         static readonly int[] mpeg1Rates = { 0, 32, 40, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320 };
         static readonly int[] mpeg2Rates = { 0, 8, 16, 24, 32, 40, 48, 56, 64, 80, 96, 112, 128, 144, 160 };
 
-        // Seconds of sound from a WAV, MP3 (constant bit rate) or Ogg Vorbis file; 1 s when it cannot be told.
+        // Seconds of sound from a WAV or MP3 (constant bit rate) file; 1 s when it cannot be told.
         internal static float LengthOf(byte[] d)
         {
             if (d == null || d.Length < 12) return 1f;
@@ -95,15 +81,6 @@ namespace UnityEngine
                     i += 8L + size + (size & 1);
                 }
                 return 1f;
-            }
-            if (Tag(d, 0, "OggS"))
-            {
-                int id = Encoding.ASCII.GetString(d, 0, Math.Min(d.Length, 200)).IndexOf("vorbis", StringComparison.Ordinal);
-                int last = Encoding.ASCII.GetString(d).LastIndexOf("OggS", StringComparison.Ordinal);
-                if (id < 0 || id + 15 > d.Length || last + 14 > d.Length) return 1f;
-                int rate = Little(d, id + 11, 4);
-                long granule = BitConverter.ToInt64(d, last + 6);
-                return rate > 0 && granule > 0 ? (float)granule / rate : 1f;
             }
             int start = 0;
             if (Tag(d, 0, "ID3") && d.Length > 10) start = 10 + ((d[6] & 0x7F) << 21 | (d[7] & 0x7F) << 14 | (d[8] & 0x7F) << 7 | (d[9] & 0x7F));
@@ -122,7 +99,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] data) { this.data = data ?? new byte[0]; }
         public byte[] bytes { get { return data; } }
         public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's WWW and WWWForm: real HTTP on a background thread, finished at the start of a frame.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -18,31 +17,24 @@ namespace UnityEngine
 
         readonly string url;
 
-        public WWW(string url) : this(url, (byte[])null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        public WWW(string url) : this(url, null) { }
+        public WWW(string url, byte[] postData)
         {
             this.url = url;
-            Task.Run(() => Fetch(postData, headers));
+            Task.Run(() => Fetch(postData));
         }
 
-        async Task Fetch(byte[] postData, Dictionary<string, string> headers)
+        async Task Fetch(byte[] postData)
         {
             byte[] body = new byte[0];
             string error = null;
             try
             {
                 var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-                string type = "application/x-www-form-urlencoded";
-                if (headers != null)
-                    foreach (var h in headers)
-                        if (string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase)) type = h.Value;
-                        else request.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 if (postData != null)
                 {
                     request.Content = new ByteArrayContent(postData);
-                    request.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(type);
+                    request.Content.Headers.ContentType = MediaTypeHeaderValue.Parse("application/x-www-form-urlencoded");
                 }
                 using (var response = await client.SendAsync(request))
                 {
@@ -75,11 +67,5 @@ namespace UnityEngine
             body.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
         }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(CultureInfo.InvariantCulture)); }
-
-        public byte[] data { get { return Encoding.UTF8.GetBytes(body.ToString()); } }
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-        }
     }
 }
