@@ -6,7 +6,7 @@ using Xunit;
 
 namespace OpelBook.Tests
 {
-    /// <summary>Jobs 6, 7 and 8: the paged, animated and home-page book players, and the rules they rest on.</summary>
+    /// <summary>The paged, animated and home-page book players, and the rules they rest on.</summary>
     public class BookPlayerTests : World
     {
         const int Book = 7;

@@ -7,15 +7,6 @@ namespace OpelBook.Tests
 {
     public class OperateTests : ServerJobWorld
     {
-        static byte[] Png(int width)
-        {
-            var d = new byte[32];
-            new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' }.CopyTo(d, 0);
-            d[19] = (byte)width;
-            d[23] = 1;
-            return d;
-        }
-
         void WriteLayout(int version, string desc = "b")
         {
             WriteData("operate.json", ("{'version':" + version + ",'data':[" +

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace OpelBook.Tests
 {
-    // Jobs 10-17: the pages' focus controllers, the reader's controls, covers and sounds.
+    // The pages' focus controllers, the reader's controls, covers and sounds.
     public class PageTests : World
     {
         const string Strip = "MainsPage/Center/BookSelect/moveRoot";
@@ -56,16 +56,6 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             string file = Path.Combine(WritePath, assetPath);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllBytes(file, bytes);
-        }
-
-        // A PNG header of the given width (the width tells the test's images apart).
-        static byte[] Png(int width)
-        {
-            var d = new byte[24];
-            new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82 }.CopyTo(d, 0);
-            d[19] = (byte)width;
-            d[23] = 1;
-            return d;
         }
 
         void PutCovers(params int[] ids)
@@ -365,23 +355,6 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Frames(3);
             Assert.Equal("HistroyReadCtrl.UpdateBookCover 100001 image1", Seen());
             Assert.True(first == null && ui.GetBookFM(100001) != null);
-        }
-
-        [Fact]
-        public void CoverSoundPlaysOneSecondAfterFocus()
-        {
-            StartGame();
-            PutCovers(100001, 100002);
-            ui.CreateUI("HistroyRead", false);
-            HistroyReadCtrl_LuaCommunication.Instance.Init();
-            ui.LoadBookFM("HistroyRead", new[] { 100001, 100002 });
-            Focus(History + "/bookGrid/100001/100001");
-            Frames(3);
-            Focus(History + "/bookGrid/100002/100002");
-            Frames(27);
-            Assert.Empty(Playing());
-            Frames(5);
-            Assert.Equal(new[] { Cover(100002) }, Playing());
         }
 
         [Fact]

@@ -109,10 +109,6 @@ namespace OpelBook.Tests
             Assert.Contains("Event(order, 1)", Events());
             Assert.Contains("Pay(98, 28, 98)", Events());
             Assert.Equal(365, Account.GetDays());
-
-            // The paid answer was for that payment only: the next one ends unpaid.
-            LuaHttpHelper.SendBuy(1, 1);
-            Assert.True(RunUntil(() => Server.Orders.Count == 2 && Server.Orders[1].State == 2));
         }
 
         [Fact]

@@ -79,6 +79,16 @@ namespace OpelBook.Tests
             Engine.Step();
         }
 
+        /// <summary>A PNG header of the given width (the width tells the test's images apart).</summary>
+        protected static byte[] Png(int width)
+        {
+            var d = new byte[24];
+            new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82 }.CopyTo(d, 0);
+            d[19] = (byte)width;
+            d[23] = 1;
+            return d;
+        }
+
         protected void WriteData(string path, string text)
         {
             WriteData(path, System.Text.Encoding.UTF8.GetBytes(text));
