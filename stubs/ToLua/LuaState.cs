@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using System.Reflection;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Interop;
-using MoonSharp.Interpreter.Loaders;
 using MoonSharp.Interpreter.Platforms;
 using UnityEngine;
 
@@ -20,7 +19,6 @@ namespace LuaInterface
     public class LuaState : IDisposable
     {
         Script script;
-        DynValue caller;
 
         static LuaState()
         {
@@ -34,7 +32,6 @@ namespace LuaInterface
         {
             script = new Script(CoreModules.Preset_Complete);
             script.Options.DebugPrint = s => Debug.Log(s);
-            script.Options.ScriptLoader = new FileUtilsLoader();
         }
 
         public void Start() { }
@@ -51,7 +48,7 @@ namespace LuaInterface
             {
                 throw new LuaException("cannot open " + fileName);
             }
-            DoString(FileUtilsLoader.Text(bytes), fileName);
+            DoString(System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'), fileName);
         }
 
         public void DoString(string chunk, string chunkName = "LuaState.cs")
@@ -111,12 +108,6 @@ namespace LuaInterface
         internal object[] Call(DynValue func, object[] args)
         {
             var dargs = new List<DynValue>();
-            // C# library functions (require, load...) are called from Lua code, which carries out what they hand back.
-            if (func.Type == DataType.ClrFunction)
-            {
-                dargs.Add(func);
-                func = caller = caller ?? script.DoString("return function(f, ...) return f(...) end");
-            }
             foreach (object arg in args ?? new object[0])
             {
                 dargs.Add(DynValue.FromObject(script, arg));
@@ -212,36 +203,6 @@ namespace LuaInterface
                 Expression call = Expression.Call(Expression.Constant(f), typeof(Closure).GetMethod("Call", new[] { typeof(object[]) }),
                     Expression.NewArrayInit(typeof(object), args.Select(a => Expression.Convert(a, typeof(object)))));
                 return Expression.Lambda(type, call, args).Compile();
-            }
-        }
-
-        // require reads through LuaFileUtils.Instance, the way ToLua's loader does.
-        class FileUtilsLoader : ScriptLoaderBase
-        {
-            public static string Text(byte[] bytes)
-            {
-                return System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
-            }
-
-            public override bool ScriptFileExists(string name)
-            {
-                return LuaFileUtils.Instance.ReadFile(name) != null;
-            }
-
-            public override object LoadFile(string file, Table globalContext)
-            {
-                byte[] bytes = LuaFileUtils.Instance.ReadFile(file);
-                if (bytes == null)
-                {
-                    throw new LuaException("module '" + file + "' not found");
-                }
-                return Text(bytes);
-            }
-
-            public override string ResolveModuleName(string modname, Table globalContext)
-            {
-                string file = modname.Replace('.', '/');
-                return ScriptFileExists(file) ? file : null;
             }
         }
     }
