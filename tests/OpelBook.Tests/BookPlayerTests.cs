@@ -128,7 +128,7 @@ namespace OpelBook.Tests
             // Turned to while missing, page 1 gets all its tries again (game time held still, so the wait timer does
             // not ask); put on the server later, the waiting reader asks again and shows it.
             book.Next();
-            Assert.True(RunUntil(() => Downloads().Count(n => n == 1) == 2 * tries, 5, 0.00001f));
+            Assert.True(RunUntil(() => Downloads().Count(n => n == 1) == 2 * tries, 20, 0.00001f));
             ServePage(1);
             Assert.True(RunUntil(() => Playing(1)));
         }

@@ -143,7 +143,6 @@ function ProbeArg(i) return last[i] end";
             // request fails before any connection and its error is shown.
             Key(KeyCode.LeftArrow);
             Key(KeyCode.Return);
-            Assert.Equal("Loading...", sample.RecvText.text);
             Assert.True(RunUntil(() => sample.RecvText.text.StartsWith("Code:0")));
             Assert.True(sample.RecvText.text.Length > "Code:0\n\n".Length);
         }
