@@ -34,6 +34,7 @@ public static class LuaBinder
         L["BookManager"] = typeof(BookManager);
         L["BatchPrefabLoader"] = typeof(BatchPrefabLoader);
         L["PoolContext"] = typeof(PoolContext);
+        L["GameObjectPoolInfo"] = typeof(GameObjectPoolInfo);
         L["BookBoxCtrl"] = typeof(BookBoxCtrl);
         L["SoundManager"] = typeof(SoundManager);
         L["BookSoundCtrl"] = typeof(BookSoundCtrl);

@@ -125,8 +125,9 @@ namespace OpelBook.Tests
         {
             var pools = Singleton<GameFacde>.Instance.Pool;
             pools.PoolRoot = new GameObject("PoolRoot").transform;
-            pools.AddGameObjectPoolInfo(new GameObjectPoolInfo("tip", Tip));
-            pools.AddGameObjectPoolInfo(new GameObjectPoolInfo("shop", Shop));
+            StartLua("local pools = GameFacde.Instance.Pool\n"
+                + "pools:AddGameObjectPoolInfo(GameObjectPoolInfo.New('tip', '" + Tip + "'))\n"
+                + "pools:AddGameObjectPoolInfo(GameObjectPoolInfo.New('shop', '" + Shop + "'))");
             var progress = new List<(float, bool)>();
             pools.InitGameObject((p, done) => progress.Add((p, done)));
             Assert.Equal(new[] { (0f, false), (0.5f, false), (1f, true) }, progress);
