@@ -198,10 +198,12 @@ public class AnimiBookPlayer
             {
                 frameTime += time;
 
-                // The curl clone can be destroyed mid-turn. When that happens the turn is dropped,
-                // and BookCurIng is cleared so Next and Previous work again.
-                if (anim == null)
+                // The curl clone can be destroyed, or the book stopped, mid-turn. When that happens
+                // the turn is dropped, the clone goes, and BookCurIng is cleared so Next and
+                // Previous work again.
+                if (anim == null || bookPlayerState == BookPlayerState.PLAY_END)
                 {
+                    GameObject.Destroy(Clone_tempTarget);
                     BookCurIng = false;
                     animTimer.Stop();
                     animTimer = null;
@@ -280,21 +282,18 @@ public class AnimiBookPlayer
 
     /// <summary>
     /// Ends the book. Once PLAY_END is set, PlayCard and Update do nothing until Start is called
-    /// again. If no page was ever active, it returns right after resetting state, and the mark
-    /// template and wait timer are left as they are.
+    /// again. The mark template, the wait timer and the pages go even if no page was ever active.
     /// </summary>
     public void Stop()
     {
         index = 0;
         bookCurState = 0;
         bookPlayerState = BookPlayerState.PLAY_END;
-        if (activeBookCardPlayer == null)
+        if (activeBookCardPlayer != null)
         {
-            return;
+            activeBookCardPlayer.Stop();
+            activeBookCardPlayer = null;
         }
-
-        activeBookCardPlayer.Stop();
-        activeBookCardPlayer = null;
 
         GameObject.Destroy(markGo);
         if (timer != null)

@@ -171,10 +171,11 @@ public class BookPlayer
             {
                 frameTime += time;
 
-                // If the curl clone is destroyed mid-turn, the turn is dropped and BookCurIng is
-                // cleared so paging is not locked.
-                if (anim == null)
+                // If the curl clone is destroyed or the book stopped mid-turn, the turn is dropped,
+                // the clone goes and BookCurIng is cleared so paging is not locked.
+                if (anim == null || bookPlayerState == BookPlayerState.PLAY_END)
                 {
+                    GameObject.Destroy(Clone_tempTarget);
                     BookCurIng = false;
                     animTimer.Stop();
                     animTimer = null;
@@ -222,21 +223,19 @@ public class BookPlayer
     }
 
     /// <summary>
-    /// Resets paging and sets PLAY_END, which blocks PlayCard and Update until the next Start. It
-    /// returns right after that if no page is active.
+    /// Resets paging and sets PLAY_END, which blocks PlayCard and Update until the next Start. The
+    /// wait timer and the pages go even if no page is active yet.
     /// </summary>
     public void Stop()
     {
         index = 0;
         bookCurState = 0;
         bookPlayerState = BookPlayerState.PLAY_END;
-        if (activeBookCardPlayer == null)
+        if (activeBookCardPlayer != null)
         {
-            return;
+            activeBookCardPlayer.Stop();
+            activeBookCardPlayer = null;
         }
-
-        activeBookCardPlayer.Stop();
-        activeBookCardPlayer = null;
         
         if (timer != null)
         {

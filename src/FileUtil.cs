@@ -39,8 +39,8 @@ public class FileUtil
         {
             return srcName;
         }
-        // Every "Assets" substring is replaced, including ones inside folder or file names.
-        return srcName.Replace("Assets", Application.dataPath);
+        // Only the leading "Assets" is replaced, not one inside a folder or file name.
+        return srcName.StartsWith("Assets") ? Application.dataPath + srcName.Substring("Assets".Length) : srcName;
     }
 
     /// <summary>

@@ -293,7 +293,7 @@ public class LuaHttpHelper
 		{
 			// Every path ends with ShopCtrl.Open; a failed request or unreadable reply passes "-1"
 			// as the first-pay status first.
-			Debug.LogError("SendRequestRechargeStatus:" + www.text);
+			Debug.LogError("SendRequestRechargeStatus:" + (www != null ? www.text : null));
 			if (flag && www != null)
 			{
 				JsonData jsonData = null;
@@ -315,7 +315,7 @@ public class LuaHttpHelper
 			}
 			else
 			{
-				Debug.LogError("SendRequestRechargetStatus Error:" + www.error);
+				Debug.LogError("SendRequestRechargetStatus Error:" + (www != null ? www.error : null));
 				LuaUtil.CallMethod("ShopCtrl", "SetFirstPayStatus", new object[]
 				{
 					"-1"

@@ -284,7 +284,8 @@ public class OperateLoader
     }
 
     /// <summary>
-    /// An empty list reports false, so a layout with no images never goes on to SaveLocal.
+    /// An empty list reports false, so a layout with no images never goes on to SaveLocal. Entries
+    /// with no address are never downloaded and do not count.
     /// </summary>
     bool IsAllLoaded()
     {
@@ -296,7 +297,7 @@ public class OperateLoader
         bool isAllLoaded = true;
         for (int i = 0; i < imgInfos.Count; i++)
         {
-            if (imgInfos[i] != null && imgInfos[i].State != ImgInfo.ImgState.LOADED)
+            if (imgInfos[i] != null && !string.IsNullOrEmpty(imgInfos[i].Url) && imgInfos[i].State != ImgInfo.ImgState.LOADED)
             {
                 isAllLoaded = false;
                 break;

@@ -128,10 +128,11 @@ public class GameObjectPoolInfo
     /// </summary>
     public void RecycleAll()
     {
-        // Unlike Recycle, this also resets the local position to zero under PoolRoot.
+        // Unlike Recycle, this also resets the local position to zero under PoolRoot. Destroyed
+        // objects are passed over, as in Clear.
         for (int i = 0; i < Pool.Count; i++)
         {
-            if (Pool[i] != null)
+            if (Pool[i] != null && Pool[i].GO != null)
             {
                 Pool[i].IsUse = false;
                 Pool[i].GO.transform.SetParent(Singleton<PoolManager>.Instance.PoolRoot);

@@ -41,9 +41,8 @@ public class ShopCtrl_LuaCommunication : SingetonMono<ShopCtrl_LuaCommunication>
             return;
         }
 
-        // Compared by name, so moving between two buttons with the same name leaves the marker in
-        // place.
-        if (histroySelectTargetHot.name != curSelectTarget.name)
+        // Compared as objects, so buttons made from one prefab, which share a name, are told apart.
+        if (histroySelectTargetHot != curSelectTarget)
         {
             histroySelectTargetHot.transform.parent.FindChild("hot").gameObject.SetActive(false);
             curSelectTarget.transform.parent.FindChild("hot").gameObject.SetActive(true);

@@ -156,9 +156,9 @@ public class SoundManager : MonoBehaviour
             Debug.LogError("Error Pause soundName is nil");
             return;
         }
-        // Matches on the clip's asset name, not on sound_Name, so the two names must agree for
-        // pause to find the source.
-        var audioSound = audioSounds.Find(p => p.clip != null && p.clip.name == soundName);
+        // Matches the clip's asset name, or the clip registered under that sound_Name.
+        var soundInfo = SoundDatas.Find(p => p.sound_Name == soundName);
+        var audioSound = audioSounds.Find(p => p.clip != null && (p.clip.name == soundName || soundInfo != null && p.clip == soundInfo.audioClip));
         if (audioSound == null)
         {
             Debug.LogError("Error Pause soundName error");
@@ -177,8 +177,10 @@ public class SoundManager : MonoBehaviour
             Debug.LogError("Error Stop soundName is nil");
             return;
         }
-        // Only the first source whose clip name matches is stopped.
-        var audioSound = audioSounds.Find(p => p.clip != null && p.clip.name == soundName);
+        // Only the first source whose clip matches, by asset name or registered sound_Name, is
+        // stopped.
+        var soundInfo = SoundDatas.Find(p => p.sound_Name == soundName);
+        var audioSound = audioSounds.Find(p => p.clip != null && (p.clip.name == soundName || soundInfo != null && p.clip == soundInfo.audioClip));
         if (audioSound == null)
         {
             Debug.LogError("Error Stop soundName error");

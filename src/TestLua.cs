@@ -13,6 +13,7 @@ public class testlua
 
         GameObject go = new GameObject();
         GridLayoutGroup ggg = go.GetComponent<GridLayoutGroup>();
+        GameObject.Destroy(go);
 
     }
 }

@@ -10,11 +10,11 @@ public class UmengManager:MonoBehaviour
         Umeng.Analytics.onResume();
     }
     /// <summary>
-    /// Alternates on every call, starting with pause because isPause starts true.
+    /// Reports pause or resume as the engine's pause state says.
     /// </summary>
-    void OnApplicationPause()
+    void OnApplicationPause(bool pauseStatus)
     {
-        if (isPause)
+        if (pauseStatus)
         {
             Umeng.Analytics.onPause();
         }
@@ -22,7 +22,7 @@ public class UmengManager:MonoBehaviour
         {
             Umeng.Analytics.onResume();
         }
-        isPause = !isPause;
+        isPause = pauseStatus;
     }
     void OnApplicationQuit()
     {

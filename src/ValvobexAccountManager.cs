@@ -159,7 +159,8 @@ public class ValvobexAccountManager : Singleton<ValvobexAccountManager> {
                             Debug.LogError("-----  登录成功  ------当前剩余有效天数:" + days);
                             LuaUtil.CallMethod("MainsCtrl", "InitLimitTime", new object[] { days > 0 ? days : 0 });
                         } else {
-                            Login();
+                            // Refused: the account stays signed out until the next CheckLogin asks again.
+                            isGameLogin = false;
                         }
                     }
                 }

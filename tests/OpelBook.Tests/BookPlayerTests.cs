@@ -110,6 +110,16 @@ namespace OpelBook.Tests
             Assert.Equal(BookPlayer.BookPlayerState.PLAY_END, BookManager.Instance.StaticBook.GetBookPlayerState());
             Frames(1);
             Assert.Empty(Pages());
+
+            // Stopped during a turn: the turn is dropped, the curl goes and the book stays ended.
+            var book = BookManager.Instance.StaticBook;
+            book.Start(root, Book, 3);
+            Assert.True(RunUntil(() => Page(1) != null && Page(1).transform.parent.name == "new_bg"));
+            book.Stop();
+            Seconds(1.5f);
+            Assert.Equal(BookPlayer.BookPlayerState.PLAY_END, book.GetBookPlayerState());
+            Assert.False(book.BookCurIng);
+            Assert.Equal(0, root.transform.childCount);
         }
 
         [Fact]

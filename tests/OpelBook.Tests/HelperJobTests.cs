@@ -231,6 +231,7 @@ namespace OpelBook.Tests
             Assert.Equal(data, FileUtil.GetFullPath(""));
             Assert.Equal("Assets/a/b.png", FileUtil.Full2AssetPath(data + "/a/b.png"));
             Assert.Equal(data + "/a/b.png", FileUtil.Asset2FullPath("Assets/a/b.png"));
+            Assert.Equal(data + "/MyAssets/Assets.png", FileUtil.Asset2FullPath("Assets/MyAssets/Assets.png"));
 
             string top = Path.Combine(Root, "x"), dir = Path.Combine(top, "y");
             FileUtil.CreateFolder(Path.Combine(dir, "sub"));

@@ -87,6 +87,13 @@ namespace OpelBook.Tests
             Assert.Equal("version=3", Server.Requests.Last(h => h.Path == "/game/opelbook_books").Query);
             Assert.Equal("OnOperateBooksEnd();", Calls);
             Assert.Equal("b", LuaOperateHelper.GetOperateInfos()[1].Desc);
+
+            // A new version whose slot has no selected image: the rest is downloaded and saved.
+            WriteLayout(4);
+            WriteData("operate.json", File.ReadAllText(Path.Combine(Data, "operate.json")).Replace("img/s1.png", ""));
+            LuaHttpHelper.SendOperateBooks();
+            Assert.True(RunUntil(() => Singleton<SerializeHelper>.Instance.GetOperateVersion() == 4));
+            Assert.Equal("OnOperateBooksEnd();OnOperateBooksEnd();", Calls);
         }
     }
 }

@@ -266,6 +266,13 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Frames(1);
             Assert.True(Lit("ShopPage/card_3"));
             Assert.False(Lit("ShopPage/card_1"));
+            // Buttons made from one prefab share a name; the marker still moves.
+            var twin = Go("ShopPage/card_2/btn_card_2");
+            twin.name = "btn_card_3";
+            EventSystem.current.SetSelectedGameObject(twin);
+            Frames(1);
+            Assert.True(Lit("ShopPage/card_2"));
+            Assert.False(Lit("ShopPage/card_3"));
 
             ui.CreateUI("GeneralTip", false);
             GeneralTipCtrl_LuaCommunication.Instance.Init();
@@ -275,7 +282,7 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Frames(10);
             Assert.Equal(1f, Scale("GeneralTipPage/Sure"), 3);
             Assert.Equal(1.15f, Scale("GeneralTipPage/Cancel"), 3);
-            Assert.True(Lit("ShopPage/card_3"));
+            Assert.True(Lit("ShopPage/card_2"));
         }
 
         [Fact]
@@ -409,10 +416,12 @@ function Take() local s = table.concat(Seen, ';'); Seen = {}; return s end");
             Assert.Equal(new[] { "click", "voice" }, Playing().Select(c => c.name));
             Assert.NotNull(GameObject.Find("One shot audio"));
 
-            SoundManager.Instance.PauseSound("v");
-            SoundManager.Instance.StopSound("click");
-            Assert.Equal(new[] { "voice" }, Playing().Select(c => c.name));
             SoundManager.Instance.PauseSound("voice");
+            SoundManager.Instance.StopSound("click");
+            Assert.Empty(Playing());
+            // Found by the name it was played under as well as by its clip's name.
+            SoundManager.Instance.PlaySound("v", voice);
+            SoundManager.Instance.PauseSound("v");
             Assert.Empty(Playing());
             Frames(10);
             Assert.Null(GameObject.Find("One shot audio"));

@@ -1,5 +1,10 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -40,6 +45,38 @@ namespace OpelBook.Tests
             RunUntil(() => false, 1);
             Assert.False(Account.IsLogin());
             Assert.Equal("", Calls);
+
+            // A server that refuses the login is asked once a call, not again and again.
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string refusing = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(refusing + "/");
+            listener.Start();
+            int asked = 0;
+            Task.Run(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = listener.GetContext();
+                        Interlocked.Increment(ref asked);
+                        var reply = Encoding.UTF8.GetBytes("{\"code\":1}");
+                        context.Response.OutputStream.Write(reply, 0, reply.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (HttpListenerException) { }
+            });
+            OpelBookContext.OpelBookUrl = refusing;
+            LuaHttpHelper.SendBookRecord();
+            Assert.True(RunUntil(() => asked > 0));
+            RunUntil(() => false, 1);
+            listener.Stop();
+            Assert.Equal(1, asked);
+            Assert.False(Account.IsLogin());
             OpelBookContext.OpelBookUrl = Url;
             LuaHttpHelper.SendBookRecord();
             Assert.True(Wait("InitLimitTime(0)"));
