@@ -141,24 +141,24 @@ public class AnimBookCardPlayer : BookCardPlayer
        timers.Add(timer);
     }
 
-    private void OnPlayAnimator(Timer obj, float timer)
+    private void OnPlayAnimator(Timer timer, float time)
     {
-        if (obj == null || obj.UserData == null)
+        if (timer == null || timer.UserData == null)
         {
             return;
         }
-        AnimBookTimerInfo info = obj.UserData as AnimBookTimerInfo;
+        AnimBookTimerInfo info = timer.UserData as AnimBookTimerInfo;
         if (info != null && info.Tran != null && !string.IsNullOrEmpty(info.AnimName))
         {
             info.Tran.gameObject.SetActive(true);
-            Animator[] ators = info.Tran.GetComponentsInChildren<Animator>();
-            if (ators != null)
+            Animator[] animators = info.Tran.GetComponentsInChildren<Animator>();
+            if (animators != null)
             {
-                for (int i = 0; i < ators.Length; i++)
+                for (int i = 0; i < animators.Length; i++)
                 {
-                    if (ators[i] != null)
+                    if (animators[i] != null)
                     {
-                        ators[i].Play(info.AnimName);
+                        animators[i].Play(info.AnimName);
                     }
                 }
             }
@@ -184,13 +184,13 @@ public class AnimBookCardPlayer : BookCardPlayer
 
     }
 
-    private void OnPlayAnimation(Timer obj, float timer)
+    private void OnPlayAnimation(Timer timer, float time)
     {
-        if (obj == null || obj.UserData == null)
+        if (timer == null || timer.UserData == null)
         {
             return;
         }
-        Transform tran = obj.UserData as Transform;
+        Transform tran = timer.UserData as Transform;
         if (tran != null)
         {
             tran.gameObject.SetActive(true);
@@ -208,7 +208,7 @@ public class AnimBookCardPlayer : BookCardPlayer
             }
         }
         // This timer is disposed once it has fired.
-        obj.Dispose();
-        obj = null;
+        timer.Dispose();
+        timer = null;
     }
 }

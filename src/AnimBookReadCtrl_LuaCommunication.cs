@@ -91,7 +91,7 @@ public class AnimBookReadCtrl_LuaCommunication :SingetonMono<AnimBookReadCtrl_Lu
         isInvokeSureTipEvent = false;
 
         timer = new Timer(true, OpenSureTipDelaytime, true);
-        timer.AddListener((p1, p2) =>
+        timer.AddListener((_, _) =>
         {
             // An OK press during the delay suppresses the tip.
             if (isUserEnterOKKey)

@@ -55,7 +55,7 @@ public class AnimiBookPlayer
 
     /// <summary>
     /// Resets paging to the first page with auto-advance on. The loader is reused only for the same
-    /// bookId; otherwise its pages are cleared first so another book's pages are not mixed in.
+    /// bookId; otherwise a new loader is made so another book's pages are not mixed in.
     /// </summary>
     public void Start(GameObject rootGo, int bookId, int totalNum)
     {
@@ -75,10 +75,10 @@ public class AnimiBookPlayer
             bookLoader.Clear();
             bookLoader = new BookLoader();
         }
-        GameObject markObj = Singleton<ResourceMgr>.Instance.LoadPrefab(("Resources/BookMark/" + bookId + ".prefab").ToLower(), ResourceCacheType.rctRefAdd);
+        GameObject markPrefab = Singleton<ResourceMgr>.Instance.LoadPrefab(("Resources/BookMark/" + bookId + ".prefab").ToLower(), ResourceCacheType.rctRefAdd);
         // Template for the bookmark; a fresh copy of it goes into each page's "MarkPanel" every
         // time that page is shown.
-        markGo = GameObject.Instantiate(markObj) as GameObject;
+        markGo = GameObject.Instantiate(markPrefab);
 
         Clone_BookCurLeft = GameObject.Find("UICanvas/AnimBookReadPage/BookCurLeft"); ;
         Clone_BookCurRight = GameObject.Find("UICanvas/AnimBookReadPage/BookCurRight");
@@ -124,7 +124,7 @@ public class AnimiBookPlayer
             // While this timer is set, every other PlayCard call returns false at once, so only
             // one page can be waiting at a time.
             timer = new Timer(false, 0.5f);
-            timer.AddListener((Timer tmpTimer, float flaot) =>
+            timer.AddListener((_, _) =>
             {
                 if (cardInfo != null && cardInfo.State == BookCardState.NOT_LOAD)
                     bookLoader.LoadBookPage(index);
@@ -150,30 +150,29 @@ public class AnimiBookPlayer
 
         this.index = index;
         activeBookCardPlayer = bookCardPlayers[this.index];
-        GameObject obj = GameObject.Instantiate(markGo) as GameObject;
-        obj.transform.SetParent(activeBookCardPlayer.gameObject.transform.FindChild("MarkPanel"));
-        obj.transform.localPosition = Vector3.zero;
-        obj.transform.localScale = Vector3.one;
+        GameObject mark = GameObject.Instantiate(markGo);
+        mark.transform.SetParent(activeBookCardPlayer.gameObject.transform.FindChild("MarkPanel"));
+        mark.transform.localPosition = Vector3.zero;
+        mark.transform.localScale = Vector3.one;
         // The first page, opened with no turn requested, is shown without the curl. Every other
         // case animates, and needs the neighbour it turns away from to exist in bookCardPlayers.
         // That slot is only filled while it lies within one of index.
         if (this.index > 0 || bookCurState != 0)
         {
             BookCurIng = true;
-            Clone_tempTarget = GameObject.Instantiate(bookCurState == 0 ? Clone_BookCurRight : Clone_BookCurLeft) as GameObject;
+            Clone_tempTarget = GameObject.Instantiate(bookCurState == 0 ? Clone_BookCurRight : Clone_BookCurLeft);
             Clone_tempTarget.transform.SetParent(rootGo.transform);
             Clone_tempTarget.transform.localPosition = Vector3.zero;
             Clone_tempTarget.transform.localScale = Vector3.one;
             Clone_tempTarget.SetActive(true);
 
-            GameObject defaultObj = null;
             // Forward turns (bookCurState 0) take the outgoing page from index-1; backward turns
             // (-1) take it from index+1.
-            defaultObj = bookCardPlayers[bookCurState == 0 ? this.index - 1 : this.index + 1].gameObject;
-            defaultObj.transform.SetParent(Clone_tempTarget.transform);
+            GameObject oldObj = bookCardPlayers[bookCurState == 0 ? this.index - 1 : this.index + 1].gameObject;
+            oldObj.transform.SetParent(Clone_tempTarget.transform);
             // The outgoing page is placed first among the curl's children so it renders behind the
             // curling layer.
-            defaultObj.GetComponent<RectTransform>().SetAsFirstSibling();
+            oldObj.GetComponent<RectTransform>().SetAsFirstSibling();
 
             GameObject newObj = bookCardPlayers[this.index].gameObject;
             newObj.transform.SetParent(Clone_tempTarget.transform.FindChild("mask/parent/new_bg"));
@@ -194,7 +193,7 @@ public class AnimiBookPlayer
             // length. The second test still ends the turn if the state name never matches.
             Timer animTimer = new Timer(false, Time.deltaTime);
             float frameTime = 0;
-            animTimer.AddListener((Timer xxx, float time) =>
+            animTimer.AddListener((Timer _, float time) =>
             {
                 frameTime += time;
 
@@ -211,14 +210,14 @@ public class AnimiBookPlayer
                 }
                 if (anim.GetCurrentAnimatorStateInfo(0).IsName("Base Layer." + animName) && anim.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.9f || (frameTime >= anim.GetCurrentAnimatorStateInfo(0).length))
                 {
-                    if (defaultObj != null)
+                    if (oldObj != null)
                     {
-                        defaultObj.transform.SetParent(rootGo.transform);
-                        defaultObj.transform.localPosition = Vector3.zero;
-                        defaultObj.transform.localEulerAngles = Vector3.zero;
+                        oldObj.transform.SetParent(rootGo.transform);
+                        oldObj.transform.localPosition = Vector3.zero;
+                        oldObj.transform.localEulerAngles = Vector3.zero;
 
                         //强制关闭所有动画状态机
-                        var animators = defaultObj.GetComponentsInChildren<Animator>();
+                        var animators = oldObj.GetComponentsInChildren<Animator>();
                         for (int i = 0; i < animators.Length; i++)
                         {
                             var clips = animators[i].GetCurrentAnimatorClipInfo(0);
@@ -232,9 +231,9 @@ public class AnimiBookPlayer
                         // BookCurIng stays true for another 0.1 s here, so a new turn cannot begin
                         // before the outgoing page is hidden.
                         Timer stopAnimTimer = new Timer(true, 0.1f);
-                        stopAnimTimer.AddListener((xx, oo) =>
+                        stopAnimTimer.AddListener((_, _) =>
                         {
-                            defaultObj.SetActive(false);
+                            oldObj.SetActive(false);
                             BookCurIng = false;
                             stopAnimTimer.Dispose();
                             stopAnimTimer = null;
@@ -420,11 +419,11 @@ public class AnimiBookPlayer
                     var prefab = cardInfo.LoadPrefab(true);
                     if (cardInfo.State == BookCardState.LOADED && prefab != null)
                     {
-                        var newObj = GameObject.Instantiate(prefab) as GameObject;
+                        var newObj = GameObject.Instantiate(prefab);
                         newObj.transform.SetParent(rootGo.transform);
                         newObj.name = prefab.name;
                         newObj.SetActive(false);
-                        newObj.transform.localPosition = new Vector3(0, 0, 0);
+                        newObj.transform.localPosition = Vector3.zero;
                         newObj.transform.localScale = Vector3.one;
                         bookCardPlayers[i] = newObj.AddComponent<AnimBookCardPlayer>();
 

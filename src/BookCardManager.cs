@@ -60,10 +60,10 @@ public class BookCardInfo
         }
         if (status == HttpListenerStatus.hsDone)
         {
-            HttpClientBookCardResponse theDataOpt = client.Listener as HttpClientBookCardResponse;
-            if (theDataOpt != null)
+            HttpClientBookCardResponse response = client.Listener as HttpClientBookCardResponse;
+            if (response != null)
             {
-                buff = theDataOpt.GetBuff();
+                buff = response.GetBuff();
             }
 
             if (onLoadEnd != null)
@@ -123,14 +123,14 @@ public class BookCardInfo
                 var bundleCreateRequest = AssetBundle.LoadFromMemoryAsync(buff);
                 // Polls every 0.5 s for the bundle and then for the asset.
                 Timer createBundleTimer = new Timer(false, 0.5f, true);
-                createBundleTimer.AddListener((xx, oo) =>
+                createBundleTimer.AddListener((_, _) =>
                 {
                     if (bundleCreateRequest != null && bundleCreateRequest.isDone)
                     {
                         bundle = bundleCreateRequest.assetBundle;
                         var bundleRequest = bundle.LoadAssetAsync<GameObject>(CardID.ToString());
                         Timer requestBundleTimer = new Timer(false, 0.5f, true);
-                        requestBundleTimer.AddListener((xxx, ooo) =>
+                        requestBundleTimer.AddListener((_, _) =>
                         {
                             if (bundleRequest != null && bundleRequest.isDone)
                             {

@@ -6,7 +6,7 @@ using UnityEngine;
 public class BookLoader
 {
     int bookId;
-    int bookNum;
+    int pageCount;
     int bookPageIndex;
 
     public BookLoader()
@@ -17,26 +17,26 @@ public class BookLoader
     /// <summary>
     /// 加载绘本，获取绘本信息
     /// </summary>
-    public void LoadBook(int bookId, int bookNum)
+    public void LoadBook(int bookId, int pageCount)
     {
-        if (bookNum <= 0)
+        if (pageCount <= 0)
             return;
 
         this.bookId = bookId;
-        this.bookNum = bookNum;
+        this.pageCount = pageCount;
         bookPageIndex = 0;
-        LoadBookPage(bookId, bookNum, bookPageIndex);
+        LoadBookPage(bookId, pageCount, bookPageIndex);
     }
 
-    public void LoadBookPage(int bookId, int bookNum, int bookPageIndex)
+    public void LoadBookPage(int bookId, int pageCount, int bookPageIndex)
     {
         // Also stops the chain once every page has been visited.
-        if (bookPageIndex >= bookNum)
+        if (bookPageIndex >= pageCount)
             return;
 
         this.bookId = bookId;
-        this.bookNum = bookNum;
-        for (int i = bookPageIndex; i < bookNum; i++)
+        this.pageCount = pageCount;
+        for (int i = bookPageIndex; i < pageCount; i++)
         {
             BookCardInfo bookCardInfo = FindBookCardInfo(i);
             if (bookCardInfo != null && bookCardInfo.State == BookCardState.NOT_LOAD)
@@ -46,7 +46,7 @@ public class BookLoader
                 this.bookPageIndex = i + 1;
                 bookCardInfo.Load((bool isDone) =>
                 {
-                    LoadBookPage(bookId, bookNum, this.bookPageIndex);
+                    LoadBookPage(bookId, pageCount, this.bookPageIndex);
                 });
                 break;
             }
@@ -55,7 +55,7 @@ public class BookLoader
 
     public void LoadBookPage(int bookPageIndex)
     {
-        if (bookPageIndex >= bookNum)
+        if (bookPageIndex >= pageCount)
             return;
 
         BookCardInfo bookCardInfo = FindBookCardInfo(bookPageIndex);

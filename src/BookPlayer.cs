@@ -109,7 +109,7 @@ public class BookPlayer
             }
             // While set, every other PlayCard call returns false, so only one page can be waiting.
             timer = new Timer(false, 0.5f);
-            timer.AddListener((Timer tmpTimer, float flaot) =>
+            timer.AddListener((_, _) =>
             {
                 if (cardInfo != null && cardInfo.State == BookCardState.NOT_LOAD)
                     bookLoader.LoadBookPage(index);
@@ -141,18 +141,17 @@ public class BookPlayer
         if (this.index > 0 || bookCurState!= 0)
         {
             BookCurIng = true;
-            Clone_tempTarget = GameObject.Instantiate(bookCurState == 0 ? Clone_BookCurRight : Clone_BookCurLeft) as GameObject;
+            Clone_tempTarget = GameObject.Instantiate(bookCurState == 0 ? Clone_BookCurRight : Clone_BookCurLeft);
             Clone_tempTarget.transform.SetParent(rootGo.transform);
             Clone_tempTarget.transform.localPosition = Vector3.zero;
             Clone_tempTarget.transform.localScale = Vector3.one;
             Clone_tempTarget.SetActive(true);
 
-            GameObject defaultObj = null;
-            defaultObj = bookCardPlayers[bookCurState==0 ? this.index - 1 : this.index+1].gameObject;
-            defaultObj.transform.SetParent(Clone_tempTarget.transform);
+            GameObject oldObj = bookCardPlayers[bookCurState==0 ? this.index - 1 : this.index+1].gameObject;
+            oldObj.transform.SetParent(Clone_tempTarget.transform);
             // The outgoing page is placed first among the curl's children so it renders behind the
             // curling layer.
-            defaultObj.GetComponent<RectTransform>().SetAsFirstSibling();
+            oldObj.GetComponent<RectTransform>().SetAsFirstSibling();
             
             GameObject newObj = bookCardPlayers[this.index].gameObject;
             newObj.transform.SetParent(Clone_tempTarget.transform.FindChild("mask/parent/new_bg"));
@@ -167,7 +166,7 @@ public class BookPlayer
             // Checked every frame until the named state passes 0.9 normalized time or the summed
             // frame time reaches the clip length.
             Timer animTimer = new Timer(false, Time.deltaTime);
-            animTimer.AddListener((Timer xxx, float time) =>
+            animTimer.AddListener((Timer _, float time) =>
             {
                 frameTime += time;
 
@@ -183,12 +182,12 @@ public class BookPlayer
                 }
                 if (anim.GetCurrentAnimatorStateInfo(0).IsName("Base Layer." + animName) && anim.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.9f || (frameTime >= anim.GetCurrentAnimatorStateInfo(0).length))
                 {
-                    if (defaultObj != null)
+                    if (oldObj != null)
                     {
-                        defaultObj.transform.SetParent(rootGo.transform);
-                        defaultObj.transform.localPosition = Vector3.zero;
-                        defaultObj.transform.localEulerAngles = Vector3.zero;
-                        defaultObj.SetActive(false);
+                        oldObj.transform.SetParent(rootGo.transform);
+                        oldObj.transform.localPosition = Vector3.zero;
+                        oldObj.transform.localEulerAngles = Vector3.zero;
+                        oldObj.SetActive(false);
                     }
                     SingetonMono<BookReadCtrl_LuaCommunication>.Instance.SetDeepLocalNoMoveTarget(null);
                     newObj.transform.SetParent(rootGo.transform);
@@ -352,11 +351,11 @@ public class BookPlayer
 					var prefab = cardInfo.LoadPrefab(true);
 					if (cardInfo.State == BookCardState.LOADED && prefab != null)
 					{
-						var newObj = GameObject.Instantiate(prefab) as GameObject;
+						var newObj = GameObject.Instantiate(prefab);
 						newObj.transform.SetParent(rootGo.transform);
 						newObj.name = prefab.name;
 						newObj.SetActive(false);
-						newObj.transform.localPosition = new Vector3(0, 0, 0);
+						newObj.transform.localPosition = Vector3.zero;
 						newObj.transform.localScale = Vector3.one;
 						bookCardPlayers[i] = newObj.AddComponent<BookCardPlayer>();
 

@@ -46,7 +46,7 @@ public class LaunchHelper : MonoBehaviour {
 		if (isDone) {
             // The path is lowercased before lookup, so asset keys must be lowercase.
             GameObject uiLaunch = Singleton<ResourceMgr>.Instance.LoadPrefab((OpelBookContext.ResUiPath + "LaunchPage.prefab").ToLower(), ResourceCacheType.rctRefAdd);
-            GameObject instance = GameObject.Instantiate(uiLaunch) as GameObject;
+            GameObject instance = GameObject.Instantiate(uiLaunch);
             instance.name = uiLaunch.name;
             instance.SetActive(true);
             GameObject uiCanvas = GameObject.Find("UICanvas");

@@ -99,7 +99,7 @@ public class MainBookPlayer
             mainBookCardInfos.Add(new MainBookCardInfo(bookId, i));
 
         GameObject markPrefab = ResourceMgr.Instance.LoadPrefab(("Resources/BookMark/" + bookId + ".prefab").ToLower(), ResourceCacheType.rctRefAdd);
-        markGo = UnityEngine.Object.Instantiate(markPrefab) as GameObject;
+        markGo = UnityEngine.Object.Instantiate(markPrefab);
         LuaUtil.CallMethod("AnimBookReadCtrl", "UpdateCard", null);
     }
 
@@ -246,7 +246,7 @@ public class MainBookPlayer
                         {
                             if (prefab != null)
                             {
-                                GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+                                GameObject go = UnityEngine.Object.Instantiate(prefab);
                                 go.transform.SetParent(rootGo.transform);
                                 go.name = prefab.name;
                                 go.SetActive(false);

@@ -28,7 +28,7 @@ public class OperateLoader
 
     private List<OperateInfo> operateInfos;
     private List<ImgInfo> imgInfos = new List<ImgInfo>();
-    private RecommendData recommendInfos = new RecommendData();
+    private RecommendData recommendData = new RecommendData();
 
     /// <summary>
     /// 运营文件前缀
@@ -80,16 +80,16 @@ public class OperateLoader
                     List<OperateInfo> serverOperateInfos = new List<OperateInfo>();
 
                     //2、对json结果进行解析
-                    var jsonSkus = LitJson.JsonMapper.ToObject(httpresultdata.Response.Content);
+                    var json = LitJson.JsonMapper.ToObject(httpresultdata.Response.Content);
                     // A non-zero code skips parsing and returns with state left at NONE, so the
                     // next call starts over.
-                    if (int.Parse(jsonSkus["code"].ToString()) == 0)
+                    if (int.Parse(json["code"].ToString()) == 0)
                     {
                         //版本号对比
-                        int tempVerion = JsonDataUtil.JsonData2Int(jsonSkus["version"]);
+                        int serverVersion = JsonDataUtil.JsonData2Int(json["version"]);
                         // Equal versions mean nothing new: report false and keep what is already
                         // on the device.
-                        if (tempVerion == version)
+                        if (serverVersion == version)
                         {
                             if (this.onCallback != null)
                             {
@@ -99,7 +99,7 @@ public class OperateLoader
                         }
                         // The new version is held only in memory until SaveData, so it is
                         // persisted only after files and layout are written.
-                        version = tempVerion;
+                        version = serverVersion;
                         // Every image file shares this prefix plus the entry's Order, e.g. Order 3
                         // gives "operate_3_icon.png" and book 0 gives "operate_3_img_0.png". Two
                         // entries with the same Order write to the same files.
@@ -109,24 +109,24 @@ public class OperateLoader
                         {
                             // Missing or malformed "subdata" throws into the catch, so the
                             // previous recommendation list is kept.
-                            var serverTop5Books = jsonSkus["subdata"];
+                            var serverTop5Books = json["subdata"];
                             if (serverTop5Books != null && serverTop5Books.Count > 0)
                             {
                                 RecommendData tempData = new RecommendData();
-                                for (int i = 0; i < jsonSkus["subdata"].Count; i++)
+                                for (int i = 0; i < json["subdata"].Count; i++)
                                 {
-                                    var element = jsonSkus["subdata"][i];
+                                    var element = json["subdata"][i];
                                     RecommendInfo info = new RecommendInfo(
                                         int.Parse(element["category"].ToString()),
                                         int.Parse(element["type"].ToString()),
                                         int.Parse(element["bookid"].ToString()),
                                         int.Parse(element["order"].ToString()));
                                     tempData.recommendInfos.Add(info);
-                                    Debug.LogError(jsonSkus["subdata"][i].ToJson());
+                                    Debug.LogError(json["subdata"][i].ToJson());
                                 }
                                 // Swapped in only after every element parsed, so a bad element
                                 // leaves the old list in place.
-                                recommendInfos = tempData;
+                                recommendData = tempData;
                             }
                         }
                         catch (Exception)
@@ -139,7 +139,7 @@ public class OperateLoader
                         {
                             // An exception partway through keeps the entries and images added so
                             // far, so a partial layout can still be saved.
-                            var serverOperateData = jsonSkus["data"];
+                            var serverOperateData = json["data"];
                             if (serverOperateData != null && serverOperateData.Count > 0)
                             {
                                 for (int i = 0; i < serverOperateData.Count; i++)
@@ -180,8 +180,8 @@ public class OperateLoader
                                         var books = serverOperateData[i]["books"];
                                         if (books != null)
                                         {
-                                            LitJson.JsonData temp = null;
-                                            LitJson.JsonData temp1 = null;
+                                            LitJson.JsonData pos = null;
+                                            LitJson.JsonData nav = null;
                                             for (int j = 0; j < books.Count; j++)
                                             {
                                                 if (books[j] != null)
@@ -194,22 +194,22 @@ public class OperateLoader
                                                     bookInfo.ImgPath = writePath + data.Order + "_img_" + j + ".png";
                                                     imgInfos.Add(new ImgInfo(bookInfo.Img, bookInfo.ImgPath));
 
-                                                    temp = books[j]["pos"];
+                                                    pos = books[j]["pos"];
                                                     // Position and nav are applied only with exactly
                                                     // four values; otherwise the defaults stay.
-                                                    if (temp != null && temp.Count == 4)
+                                                    if (pos != null && pos.Count == 4)
                                                     {
-                                                        for (int k = 0; k < temp.Count; k++)
+                                                        for (int k = 0; k < pos.Count; k++)
                                                         {
-                                                            bookInfo.Poss[k] = JsonDataUtil.JsonData2Float(temp[k]);
+                                                            bookInfo.Poss[k] = JsonDataUtil.JsonData2Float(pos[k]);
                                                         }
                                                     }
-                                                    temp1 = books[j]["nav"];
-                                                    if (temp1 != null && temp1.Count == 4)
+                                                    nav = books[j]["nav"];
+                                                    if (nav != null && nav.Count == 4)
                                                     {
-                                                        for (int k = 0; k < temp1.Count; k++)
+                                                        for (int k = 0; k < nav.Count; k++)
                                                         {
-                                                            bookInfo.Navs[k] = JsonDataUtil.JsonData2Int(temp1[k]);
+                                                            bookInfo.Navs[k] = JsonDataUtil.JsonData2Int(nav[k]);
                                                         }
                                                     }
 
@@ -337,7 +337,7 @@ public class OperateLoader
     void SaveData()
     {
         OperateLocalLoader.SetOperateInfo(operateInfos);
-        OperateLocalLoader.SaveRecommendInfos(recommendInfos);
+        OperateLocalLoader.SaveRecommendInfos(recommendData);
 
         //先存local，再存serialized
         Singleton<SerializeHelper>.Instance.SetOperateVersion(version);
@@ -552,8 +552,7 @@ public class OperateLocalLoader
     {
         if (!PlayerPrefs.HasKey(OPERATE_RECOMMEND))
         {
-            var recommend = new RecommendData();
-            return recommend.recommendInfos;
+            return new RecommendData().recommendInfos;
         }
         return JsonUtility.FromJson<RecommendData>(PlayerPrefs.GetString(OPERATE_RECOMMEND)).recommendInfos;
     }
@@ -615,8 +614,7 @@ public class OperateLocalLoader
         OperateJsonInfo jsonInfo = new OperateJsonInfo();
         jsonInfo.OperateInfos = localOperateInfos;
 
-        string json = UnityEngine.JsonUtility.ToJson(jsonInfo);
-        UnityEngine.PlayerPrefs.SetString(OPERATE_INFOS, json);
+        UnityEngine.PlayerPrefs.SetString(OPERATE_INFOS, UnityEngine.JsonUtility.ToJson(jsonInfo));
         UnityEngine.PlayerPrefs.Save();
     }
 

@@ -94,7 +94,7 @@ public class GameObjectPoolInfo
     {
         // Requires Body to be loaded; the name is overwritten with the pool name so the instance
         // can be matched to its pool.
-        var go = GameObject.Instantiate(Body) as GameObject;
+        var go = GameObject.Instantiate(Body);
         go.name = Name;
         this.Pool.Add(new GameObjectPoolTarget(true, go));
         return go;
@@ -189,7 +189,7 @@ public class PoolManager : Singleton<PoolManager>
         }
         // Each pool is an equal share of progress; with 4 pools the reports are 0, 0.25, 0.5 and
         // 0.75, then the final (1, true).
-        var total = 1.0f / poolGameObjectInfos.Count;
+        var share = 1.0f / poolGameObjectInfos.Count;
         for (int i = 0; i < poolGameObjectInfos.Count; i++)
         {
             if (poolGameObjectInfos[i] != null && !string.IsNullOrEmpty(poolGameObjectInfos[i].Name) && !string.IsNullOrEmpty(poolGameObjectInfos[i].Res))
@@ -199,7 +199,7 @@ public class PoolManager : Singleton<PoolManager>
                 poolGameObjectInfos[i].Body = Singleton<ResourceMgr>.Instance.LoadPrefab(poolGameObjectInfos[i].Res, ResourceCacheType.rctRefAdd);
                 if (onComplete != null)
                 {
-                    onComplete(total * i, false);
+                    onComplete(share * i, false);
                 }
             }
         }

@@ -57,10 +57,10 @@ public class SerializeHelper :Singleton<SerializeHelper>{
         else
         {
             // For example, 3 entries are copied into a 4-slot array and the new book goes last.
-            BookReadNumberInfo[] _bookReadNumberinfo = new BookReadNumberInfo[_bookReadNumberData.bookReadData.Length + 1];
-            _bookReadNumberData.bookReadData.CopyTo(_bookReadNumberinfo, 0);
-            _bookReadNumberinfo[_bookReadNumberinfo.Length - 1] = new BookReadNumberInfo(bookId, 1);
-            _bookReadNumberData.bookReadData = _bookReadNumberinfo;
+            BookReadNumberInfo[] _grownBookReadData = new BookReadNumberInfo[_bookReadNumberData.bookReadData.Length + 1];
+            _bookReadNumberData.bookReadData.CopyTo(_grownBookReadData, 0);
+            _grownBookReadData[_grownBookReadData.Length - 1] = new BookReadNumberInfo(bookId, 1);
+            _bookReadNumberData.bookReadData = _grownBookReadData;
         }
         PlayerPrefs.SetString(SERIALIZE_BOOKREADNUMBER, JsonUtility.ToJson(_bookReadNumberData));
     }

@@ -87,7 +87,7 @@ public class SoundManager : MonoBehaviour
     private bool IsExistSoundInfo(string soundName)
     {
         // Uses the same name match as PlaySound.
-        return SoundDatas.Find(p => p.sound_Name == soundName) != null ? true : false;
+        return SoundDatas.Find(p => p.sound_Name == soundName) != null;
     }
 
     /// <summary>
