@@ -21,8 +21,8 @@ public class BookPicksCtrl_LuaCommunication : SingetonMono<BookPicksCtrl_LuaComm
     private float everyOneBookMovePos;
     private RectTransform moveRect;
 
-    private int delayCount=3;
-    private int leastCount=6;
+    private int focusSlot=3;
+    private int minScrollCount=6;
 
     public void Init(GameObject curTheme)
     {
@@ -69,14 +69,14 @@ public class BookPicksCtrl_LuaCommunication : SingetonMono<BookPicksCtrl_LuaComm
         {
             // Names that do not parse as integers throw and are swallowed by the catch, so
             // non-numeric objects never trigger a theme change.
-            int intTarget = Int32.Parse(theme.name);
+            int themeId = Int32.Parse(theme.name);
             if(histroyUpdateTheme == null)
             {
                 histroyUpdateTheme = themeGrid.transform.GetChild(0).GetComponentInChildren<Button>().gameObject;
             }
             // Only numbers from 100 to 1000 count as themes, and reselecting the last loaded theme
             // does nothing.
-            if(intTarget>1000||intTarget<100||Int32.Parse(histroyUpdateTheme.name)==intTarget)
+            if(themeId>1000||themeId<100||Int32.Parse(histroyUpdateTheme.name)==themeId)
             {
                 return;
             }
@@ -84,17 +84,17 @@ public class BookPicksCtrl_LuaCommunication : SingetonMono<BookPicksCtrl_LuaComm
             // The book row snaps back to its start before the new theme's books load.
             moveRect.DOAnchorPosX(0, 1).SetEase(Ease.OutBounce);
 
-            LuaUtil.CallMethod("BookPicksCtrl", "UpdateBigThemeTip", intTarget);
+            LuaUtil.CallMethod("BookPicksCtrl", "UpdateBigThemeTip", themeId);
 
-            LuaUtil.CallMethod("BookPicksCtrl", "UpdateThemeBook", intTarget);
-            LuaUtil.CallMethod("BookPicksCtrl", "UpdateNavigation", intTarget);
+            LuaUtil.CallMethod("BookPicksCtrl", "UpdateThemeBook", themeId);
+            LuaUtil.CallMethod("BookPicksCtrl", "UpdateNavigation", themeId);
 
-            LuaUtil.CallMethod("BookPicksCtrl", "UpdateThemeTip", intTarget);
-            Singleton<ThemeFMLoader>.Instance.LoadThemeTipFM("BookPicks", intTarget);
+            LuaUtil.CallMethod("BookPicksCtrl", "UpdateThemeTip", themeId);
+            Singleton<ThemeFMLoader>.Instance.LoadThemeTipFM("BookPicks", themeId);
 
             histroyUpdateTheme = theme;
         }
-        catch (Exception err)
+        catch (Exception)
         {
         }
     }
@@ -186,7 +186,7 @@ public class BookPicksCtrl_LuaCommunication : SingetonMono<BookPicksCtrl_LuaComm
     {
         try
         {
-            int intTarget = Int32.Parse(book.name);
+            int bookId = Int32.Parse(book.name);
             if(histroyUpdateBook == null)
             {
                 for(int i=0;i<bookGrid.transform.childCount;i++)
@@ -200,7 +200,7 @@ public class BookPicksCtrl_LuaCommunication : SingetonMono<BookPicksCtrl_LuaComm
             }
             // Only numbers of 100000 and above count as books; until something is chosen, the
             // first active cell counts as the last chosen book.
-            if (intTarget < 100000 ||(Int32.Parse(histroyUpdateBook.name)==intTarget))
+            if (bookId < 100000 ||(Int32.Parse(histroyUpdateBook.name)==bookId))
             {
                 return ;
             }
@@ -213,7 +213,7 @@ public class BookPicksCtrl_LuaCommunication : SingetonMono<BookPicksCtrl_LuaComm
                     // 设置上隔壁的导航
                     LuaUtil.BuildNavigation(histroyUpdateTheme,childTemp.transform.FindChild(childTemp.name).gameObject,1);
                     // 设置位置
-                    float posM = 0;
+                    float scrollSteps = 0;
                     int activeNum=0;
                     for(int j=0;j<bookGrid.transform.childCount;j++)
                     {
@@ -223,9 +223,9 @@ public class BookPicksCtrl_LuaCommunication : SingetonMono<BookPicksCtrl_LuaComm
                         }
                     }
                     // Fewer than six active books fit without scrolling.
-                    if(activeNum<leastCount)
+                    if(activeNum<minScrollCount)
                     {
-                        posM = 0;
+                        scrollSteps = 0;
                     }
                     else
                     {
@@ -238,25 +238,25 @@ public class BookPicksCtrl_LuaCommunication : SingetonMono<BookPicksCtrl_LuaComm
                             }
                         }
                         // Near the end the row stops at a fixed offset; e.g. with 8 active books,
-                        // posM is 8 - 5 + 0.03 = 3.03. Otherwise the focus is held in the third
+                        // scrollSteps is 8 - 5 + 0.03 = 3.03. Otherwise the focus is held in the third
                         // slot: index 5 gives 5 + 1 - 3 = 3, and indices below 3 give 0.
-                        if (activeNum < (activeIndex+1 + delayCount))
+                        if (activeNum < (activeIndex+1 + focusSlot))
                         {
-                            posM = (activeNum - (delayCount*2-1))+0.03f;
+                            scrollSteps = (activeNum - (focusSlot*2-1))+0.03f;
                         }
                         else
                         {
-                            posM=activeIndex>=3?(activeIndex+1-delayCount):0;
+                            scrollSteps=activeIndex>=3?(activeIndex+1-focusSlot):0;
                         }
                     }
 
-                    moveRect.DOAnchorPosX(-everyOneBookMovePos * posM, 0.5f);
+                    moveRect.DOAnchorPosX(-everyOneBookMovePos * scrollSteps, 0.5f);
                     histroyUpdateBook = book;
                     break;
                 }
             }
         }
-        catch (Exception err)
+        catch (Exception)
         {
         }
     }

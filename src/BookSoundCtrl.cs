@@ -6,9 +6,6 @@ using UnityEngine;
 /// </summary>
 public class BookSoundCtrl
 {
-	//
-	// Fields
-	//
 	private static AudioSource bookCoverAudioSound;
 
 	private static string clipName;
@@ -17,9 +14,6 @@ public class BookSoundCtrl
 
 	private static float delayTime = 1f;
 
-	//
-	// Static Methods
-	//
 	public static void PlayCoverSound(string curSelectBookName)
 	{
 		// The pending timer is disposed first so rapid selection plays only the latest book.
@@ -83,7 +77,7 @@ public class BookSoundCtrl
 		bool result;
 		try
 		{
-			int num = System.Convert.ToInt32(oText);
+			System.Convert.ToInt32(oText);
 			result = true;
 		}
 		catch

@@ -91,39 +91,39 @@ public class HistroyReadCtrl_LuaCommunication : SingetonMono<HistroyReadCtrl_Lua
             {
                 if (bookGrid.transform.GetChild(i).name == curSelectTarget.name)
                 {
-                    int everyMaxNums = 3;
-                    int maxNums = 6;
-                    float posM = 0;
+                    int focusSlot = 3;
+                    int minScrollCount = 6;
+                    float scrollSteps = 0;
                     // Unlike the picks page, this counts all children, active or not, and forces
                     // the alignment: centered under six, left-aligned from six up.
-                    if (bookGrid.transform.childCount < maxNums)
+                    if (bookGrid.transform.childCount < minScrollCount)
                     {
-                        posM = 0;
+                        scrollSteps = 0;
                         bookGrid.childAlignment = TextAnchor.MiddleCenter;
                     }
                     else
                     {
                         bookGrid.childAlignment = TextAnchor.MiddleLeft;
-                        if (bookGrid.transform.childCount < (i + 1 + everyMaxNums))
+                        if (bookGrid.transform.childCount < (i + 1 + focusSlot))
                         {
-                            // Same layout as the picks page: with 8 books near the end, posM is
+                            // Same layout as the picks page: with 8 books near the end, scrollSteps is
                             // 3.03; elsewhere focus is held in the third slot.
-                            posM = (bookGrid.transform.childCount - (everyMaxNums*2-1))+0.03f;
+                            scrollSteps = (bookGrid.transform.childCount - (focusSlot*2-1))+0.03f;
                         }
                         else
                         {
-                            posM =  i>=3?(i + 1- everyMaxNums):0;
+                            scrollSteps =  i>=3?(i + 1- focusSlot):0;
                         }
                     }
 
-                    moveRect.DOAnchorPosX(-everyoneMovePosX * posM, 0.5f);
+                    moveRect.DOAnchorPosX(-everyoneMovePosX * scrollSteps, 0.5f);
                     histroyUpdateBookGridPosId=Int32.Parse(curSelectTarget.name);
 
                     break;
                 }
             }
         }
-        catch (Exception err)
+        catch (Exception)
         {
         }
     }

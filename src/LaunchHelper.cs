@@ -148,13 +148,13 @@ public class LaunchHelper : MonoBehaviour {
             // so the page does not vanish at once; startup runs when it completes.
             if (launchUICtrl.GetLoadSlider() == 0)
             {
-                float nowSize = 0;
+                float progress = 0;
                 DOTween.To(() => {
-                    return nowSize;
+                    return progress;
                 }, (x) => {
-                    nowSize = x;
+                    progress = x;
                 }, 1, 2).OnUpdate(() => {
-                    launchUICtrl.UpdateLoadSlider(nowSize);
+                    launchUICtrl.UpdateLoadSlider(progress);
                 }).OnComplete(() => {
 					// Order matters: OperateManager and LuaLoader are set up before the Lua state
 					// starts, and IsLaunch is set last.

@@ -31,13 +31,13 @@ public class LaunchUICtrl : MonoBehaviour
         }
     }
 
-    public void UpdateLoadSlider(float slider)
+    public void UpdateLoadSlider(float progress)
     {
         if (loadSliderText != null)
         {
             // Progress runs 0 to 1; 0.456 shows as "45%", truncated rather than rounded.
-            loadSliderText.text = ((int)(slider * 100)).ToString() + "%";
-            loadSliderBar.value = slider;
+            loadSliderText.text = ((int)(progress * 100)).ToString() + "%";
+            loadSliderBar.value = progress;
         }
     }
 

@@ -84,9 +84,9 @@ public class LuaHttpHelper
 		SendEyeModeInfo sendEyeModeInfo = new SendEyeModeInfo(SingetonMono<WWWManager>.Instance.MACAddress, state);
 		// A reply counts as accepted only when its JSON "code" is 0; this call does nothing
 		// further on success.
-		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/tongji/eye_protect", delegate(bool isDown, WWW www)
+		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/tongji/eye_protect", delegate(bool isDone, WWW www)
 		{
-			if (isDown && !(www == null) && int.Parse(JsonMapper.ToObject(www.text)["code"].ToString()) == 0)
+			if (isDone && !(www == null) && int.Parse(JsonMapper.ToObject(www.text)["code"].ToString()) == 0)
 			{
 			}
 		}, JsonMapper.ToJson(sendEyeModeInfo));
@@ -95,9 +95,9 @@ public class LuaHttpHelper
 	public static void SendAccessVisits(int type)
 	{
 		SendAcessVisitsInfo sendAcessVisitsInfo = new SendAcessVisitsInfo(SingetonMono<WWWManager>.Instance.MACAddress, type);
-		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/tongji/access_visits", delegate(bool isDown, WWW www)
+		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/tongji/access_visits", delegate(bool isDone, WWW www)
 		{
-			if (isDown && !(www == null) && int.Parse(JsonMapper.ToObject(www.text)["code"].ToString()) == 0)
+			if (isDone && !(www == null) && int.Parse(JsonMapper.ToObject(www.text)["code"].ToString()) == 0)
 			{
 			}
 		}, JsonMapper.ToJson(sendAcessVisitsInfo));
@@ -106,9 +106,9 @@ public class LuaHttpHelper
 	public static void SendStayTime(int type, int time)
 	{
 		SendStayTimeInfo sendStayTimeInfo = new SendStayTimeInfo(SingetonMono<WWWManager>.Instance.MACAddress, type, time);
-		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/tongji/staytime", delegate(bool isDown, WWW www)
+		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/tongji/staytime", delegate(bool isDone, WWW www)
 		{
-			if (isDown && !(www == null) && int.Parse(JsonMapper.ToObject(www.text)["code"].ToString()) == 0)
+			if (isDone && !(www == null) && int.Parse(JsonMapper.ToObject(www.text)["code"].ToString()) == 0)
 			{
 			}
 		}, JsonMapper.ToJson(sendStayTimeInfo));
@@ -117,10 +117,10 @@ public class LuaHttpHelper
 	public static void SendOrderState(string no, int state)
 	{
 		SendOrderStateInfo sendOrderStateInfo = new SendOrderStateInfo(SingetonMono<WWWManager>.Instance.MACAddress, no, state);
-		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/tongji/order", delegate(bool isDown, WWW www)
+		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/tongji/order", delegate(bool isDone, WWW www)
 		{
 			// Reports success only; a failed order report is not retried.
-			if (isDown && !(www == null) && int.Parse(JsonMapper.ToObject(www.text)["code"].ToString()) == 0)
+			if (isDone && !(www == null) && int.Parse(JsonMapper.ToObject(www.text)["code"].ToString()) == 0)
 			{
 				Debug.LogError("订单统计成功:" + no + ":" + state);
 			}
@@ -130,9 +130,9 @@ public class LuaHttpHelper
 	public static void SendBuyFrom(int type)
 	{
 		SendBuyFromInfo sendBuyFromInfo = new SendBuyFromInfo(SingetonMono<WWWManager>.Instance.MACAddress, type);
-		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/tongji/buy_from", delegate(bool isDown, WWW www)
+		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/tongji/buy_from", delegate(bool isDone, WWW www)
 		{
-			if (isDown && !(www == null) && int.Parse(JsonMapper.ToObject(www.text)["code"].ToString()) == 0)
+			if (isDone && !(www == null) && int.Parse(JsonMapper.ToObject(www.text)["code"].ToString()) == 0)
 			{
 			}
 		}, JsonMapper.ToJson(sendBuyFromInfo));
@@ -148,18 +148,14 @@ public class LuaHttpHelper
 		SendReadBookInfo sendReadBookInfo = new SendReadBookInfo();
 		sendReadBookInfo.token = Singleton<ValvobexAccountManager>.Instance.GetGameToken();
 		sendReadBookInfo.bookid = bookId;
-		string text = JsonMapper.ToJson(sendReadBookInfo);
+		string json = JsonMapper.ToJson(sendReadBookInfo);
 		SingetonMono<WWWManager>.Instance.LoadByFormJson(OpelBookContext.OpelBookUrl + "/opelbook/read", delegate(bool isDone, WWW www)
 		{
 			if (!isDone)
 			{
 				return;
 			}
-			if (www != null)
-			{
-				string text2 = www.text;
-			}
-		}, text);
+		}, json);
 	}
 
 	public static void SendBookRecord()
@@ -223,7 +219,7 @@ public class LuaHttpHelper
 	{
 		// Requests made with HttpRequest are only sent once DoProcess runs; a non-200 reply is
 		// dropped and OnHotResUrlEnd is not called.
-		HttpRequest httpRequest = new HttpRequest(OpelBookContext.AppUrl + "/game/opelbook_url/?game=" + game + "&channel=" + channel, 0, delegate(HttpRequest httpresultdata)
+		HttpRequest httpRequest = new HttpRequest(OpelBookContext.AppUrl + "/game/opelbook_url/?game=" + game + "&channel=" + channel, (int)HttpRequest.Function.GET, delegate(HttpRequest httpresultdata)
 		{
 			if (httpresultdata.Response.ResponseCode != 200)
 			{
@@ -250,7 +246,7 @@ public class LuaHttpHelper
 
 	public static void SendBookResUrl(string game, string channel)
 	{
-		HttpRequest httpRequest = new HttpRequest(OpelBookContext.AppUrl + "/game/opelbook_url/?game=" + game + "&channel=" + channel, 0, delegate(HttpRequest httpresultdata)
+		HttpRequest httpRequest = new HttpRequest(OpelBookContext.AppUrl + "/game/opelbook_url/?game=" + game + "&channel=" + channel, (int)HttpRequest.Function.GET, delegate(HttpRequest httpresultdata)
 		{
 			if (httpresultdata.Response.ResponseCode != 200)
 			{

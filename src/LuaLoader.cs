@@ -17,7 +17,7 @@ public class LuaLoader : Singleton<LuaLoader>
 	public void Init()
 	{
 		luaFilePaths.Clear();
-		AssetLoader assetLoader = ResourceMgr.Instance.AssetLoader as AssetLoader;
+		AssetLoader assetLoader = ResourceMgr.Instance.AssetLoader;
 		if (assetLoader != null)
 		{
 			AssetInfo assetInfo = assetLoader.FindAssetInfo(OpelBookContext.LuaTagFile);
@@ -28,8 +28,7 @@ public class LuaLoader : Singleton<LuaLoader>
 				{
 					if (e.Current != null)
 					{
-						string filePath = e.Current;
-						AddLuaFileName(filePath);
+						AddLuaFileName(e.Current);
 					}
 				}
 				e.Dispose();
@@ -54,8 +53,8 @@ public class LuaLoader : Singleton<LuaLoader>
 			{
 				// Matching uses the path without ".bytes" and a suffix test after a "/", so the first
 				// listed path ending in the whole name wins.
-				string value = luaFilePaths[i].Replace(".bytes", string.Empty);
-				if (!string.IsNullOrEmpty(value) && value.EndsWith("/" + name))
+				string path = luaFilePaths[i].Replace(".bytes", string.Empty);
+				if (!string.IsNullOrEmpty(path) && path.EndsWith("/" + name))
 				{
 					return luaFilePaths[i];
 				}

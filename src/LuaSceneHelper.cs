@@ -6,9 +6,6 @@ using UnityEngine;
 /// </summary>
 public class LuaSceneHelper
 {
-	//
-	// Fields
-	//
 	public static string LoadSceneName;
 
 	public static void LoadScene(string sceneName)

@@ -120,25 +120,25 @@ public class LuaUICtrl : UICtrl
     public override void OnArrow(KeyCode keyCode)
     {
         base.OnArrow(keyCode);
-        string str = string.Empty;
+        string direction = string.Empty;
         if (keyCode == KeyCode.UpArrow)
         {
-            str = "Up";
+            direction = "Up";
         }
         else if (keyCode == KeyCode.DownArrow)
         {
-            str = "Down";
+            direction = "Down";
         }
         else if (keyCode == KeyCode.LeftArrow)
         {
-            str = "Left";
+            direction = "Left";
         }
         else if (keyCode == KeyCode.RightArrow)
         {
-            str = "Right";
+            direction = "Right";
         }
         // Keys other than the four arrows still reach the script, with an empty direction string.
-        LuaUtil.CallMethod(Name + "Ctrl", "OnArrow", str);
+        LuaUtil.CallMethod(Name + "Ctrl", "OnArrow", direction);
     }
 
 

@@ -25,7 +25,7 @@ public class MainsCtrl_LuaCommunication : SingetonMono<MainsCtrl_LuaCommunicatio
     float gridEveryMoveX;
     GridLayoutGroup grid;
 
-    GameObject histroySelelctBookTaget;
+    GameObject histroySelectNavTarget;
 
     GameObject histroySelectTargetHot;
     Image histroySelectTargetThemeDefault;
@@ -127,31 +127,31 @@ public class MainsCtrl_LuaCommunication : SingetonMono<MainsCtrl_LuaCommunicatio
 
         try
         {
-            int count = 1;
+            int offset = 1;
             // The first recommendation and the player sit at offset 0. A book maps to its grid
             // child index + 1, and a book not found keeps offset 1.
             if (curSelectTarget.name == "btn_recommend_first" || curSelectTarget.name == "btn_bookPlayer")
             {
-                count = 0;
+                offset = 0;
             }
             else
             {
                 // A non-numeric name throws here and is swallowed. histroySelectTarget is not
                 // updated, so the same target is tried again next frame.
-                int _bookid = int.Parse(curSelectTarget.name);
+                int bookId = int.Parse(curSelectTarget.name);
                 for (int i = 0; i < grid.transform.childCount; i++)
                 {
-                    if (grid.transform.GetChild(i).name == _bookid.ToString())
+                    if (grid.transform.GetChild(i).name == bookId.ToString())
                     {
-                        count = i + 1;
+                        offset = i + 1;
                         break;
                     }
                 }
             }
 
-            // For example, a book at child index 2 gives count 3; with a step of 320 the strip
+            // For example, a book at child index 2 gives offset 3; with a step of 320 the strip
             // moves to x = -960.
-            moveRect.DOAnchorPosX(-count * gridEveryMoveX, 0.5f);
+            moveRect.DOAnchorPosX(-offset * gridEveryMoveX, 0.5f);
 
             histroySelectTarget = curSelectTarget;
         }
@@ -164,11 +164,11 @@ public class MainsCtrl_LuaCommunication : SingetonMono<MainsCtrl_LuaCommunicatio
     void UpdateBookSelectPanelNavigation()
     {
         // On the first call this only records the target; the check below then returns.
-        if (histroySelelctBookTaget == null)
+        if (histroySelectNavTarget == null)
         {
-            histroySelelctBookTaget = curSelectTarget;
+            histroySelectNavTarget = curSelectTarget;
         }
-        if (curSelectTarget == null || curSelectTarget == histroySelelctBookTaget)
+        if (curSelectTarget == null || curSelectTarget == histroySelectNavTarget)
         {
             return;
         }
@@ -177,17 +177,17 @@ public class MainsCtrl_LuaCommunication : SingetonMono<MainsCtrl_LuaCommunicatio
         // navigation is pointed at the book just left, so moving back returns to it.
         if (IsUpdateBookSelectPanelNavigation_Inside())
         {
-            LuaUtil.BuildNavigation(btn_BackRead, histroySelelctBookTaget, NAV_RIGHT);
-            LuaUtil.BuildNavigation(btn_HistroyReads, histroySelelctBookTaget, NAV_RIGHT);
-            LuaUtil.BuildNavigation(btn_eyeOff, histroySelelctBookTaget, NAV_DOWN);
-            LuaUtil.BuildNavigation(btn_DoMe, histroySelelctBookTaget, NAV_UP);
-            LuaUtil.BuildNavigation(btn_Study, histroySelelctBookTaget, NAV_UP);
-            LuaUtil.BuildNavigation(btn_UpEye, histroySelelctBookTaget, NAV_UP);
+            LuaUtil.BuildNavigation(btn_BackRead, histroySelectNavTarget, NAV_RIGHT);
+            LuaUtil.BuildNavigation(btn_HistroyReads, histroySelectNavTarget, NAV_RIGHT);
+            LuaUtil.BuildNavigation(btn_eyeOff, histroySelectNavTarget, NAV_DOWN);
+            LuaUtil.BuildNavigation(btn_DoMe, histroySelectNavTarget, NAV_UP);
+            LuaUtil.BuildNavigation(btn_Study, histroySelectNavTarget, NAV_UP);
+            LuaUtil.BuildNavigation(btn_UpEye, histroySelectNavTarget, NAV_UP);
         }
         UpdateBookSelectPanelNavigation_Outer();
 
         // Set after rewiring, so the next change knows where focus came from.
-        histroySelelctBookTaget = curSelectTarget;
+        histroySelectNavTarget = curSelectTarget;
     }
 
 
@@ -197,7 +197,7 @@ public class MainsCtrl_LuaCommunication : SingetonMono<MainsCtrl_LuaCommunicatio
     /// </summary>
     private bool IsUpdateBookSelectPanelNavigation_Inside()
     {
-        Transform tra = histroySelelctBookTaget.transform;
+        Transform tra = histroySelectNavTarget.transform;
         while (true)
         {
             tra = tra.transform.parent;
@@ -227,25 +227,25 @@ public class MainsCtrl_LuaCommunication : SingetonMono<MainsCtrl_LuaCommunicatio
         // From a bottom tab into the player or a recommendation, those three get down-navigation
         // to that tab. From BackRead or HistroyReads into the player, the player gets
         // left-navigation to that button.
-        if (histroySelelctBookTaget.name == "btn_DoMe" ||
-            histroySelelctBookTaget.name == "btn_Study" ||
-            histroySelelctBookTaget.name == "btn_UpEye")
+        if (histroySelectNavTarget.name == "btn_DoMe" ||
+            histroySelectNavTarget.name == "btn_Study" ||
+            histroySelectNavTarget.name == "btn_UpEye")
         {
             if (curSelectTarget.name == "btn_bookPlayer" ||
                 curSelectTarget.name == "btn_recommend_second" ||
                 curSelectTarget.name == "btn_recommend_three")
             {
-                LuaUtil.BuildNavigation(btn_bookPlayer, histroySelelctBookTaget, NAV_DOWN);
-                LuaUtil.BuildNavigation(btn_recommend_second, histroySelelctBookTaget, NAV_DOWN);
-                LuaUtil.BuildNavigation(btn_recommend_three, histroySelelctBookTaget, NAV_DOWN);
+                LuaUtil.BuildNavigation(btn_bookPlayer, histroySelectNavTarget, NAV_DOWN);
+                LuaUtil.BuildNavigation(btn_recommend_second, histroySelectNavTarget, NAV_DOWN);
+                LuaUtil.BuildNavigation(btn_recommend_three, histroySelectNavTarget, NAV_DOWN);
             }
         }
-        else if (histroySelelctBookTaget.name == "btn_BackRead" ||
-                 histroySelelctBookTaget.name == "btn_HistroyReads")
+        else if (histroySelectNavTarget.name == "btn_BackRead" ||
+                 histroySelectNavTarget.name == "btn_HistroyReads")
         {
             if (curSelectTarget.name == "btn_bookPlayer")
             {
-                LuaUtil.BuildNavigation(curSelectTarget, histroySelelctBookTaget, NAV_LEFT);
+                LuaUtil.BuildNavigation(curSelectTarget, histroySelectNavTarget, NAV_LEFT);
             }
         }
     }
