@@ -26,9 +26,9 @@ public class LuaUICtrl : UICtrl
         base.Create(isAsync);
     }
 
-    public override void OnCreate(float process, bool isDone, GameObject go)
+    public override void OnCreate(float progress, bool isDone, GameObject go)
     {
-        base.OnCreate(process, isDone,go);
+        base.OnCreate(progress, isDone,go);
 
         if (isDone)
         {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class TemporaryUICtrl : MonoBehaviour {
 
     public Slider Slider;
-    AsyncOperation async;
+    AsyncOperation loadOperation;
 
     // Use this for initialization
     void Start () {
@@ -14,8 +14,8 @@ public class TemporaryUICtrl : MonoBehaviour {
 
     IEnumerator loadScene()
     {
-        async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(LuaSceneHelper.LoadSceneName);
-        yield return async;
+        loadOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(LuaSceneHelper.LoadSceneName);
+        yield return loadOperation;
     }
 
     // Update is called once per frame
@@ -24,7 +24,7 @@ public class TemporaryUICtrl : MonoBehaviour {
             return;
 
         // Progress runs 0 to 1, so 0.45 shows as 45; the slider's range must be 0 to 100.
-        int percent = (int)(async.progress * 100);
+        int percent = (int)(loadOperation.progress * 100);
         Slider.value = percent;
     }
 }

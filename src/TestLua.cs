@@ -12,7 +12,7 @@ public class testlua
         Debug.Log("lua调用unity成功");
 
         GameObject go = new GameObject();
-        GridLayoutGroup ggg = go.GetComponent<GridLayoutGroup>();
+        GridLayoutGroup grid = go.GetComponent<GridLayoutGroup>();
         GameObject.Destroy(go);
 
     }

@@ -30,24 +30,24 @@ public class ThemeFMInfo
             return;
         }
         Singleton<ResourceMgr>.Instance.LoadTextureAsync(GetURL() + "default.png",
-            (bar, flag, tex2D) =>
+            (progress, isDone, tex) =>
             {
-                if (flag)
+                if (isDone)
                 {
-                    defaultTex2D = tex2D as Texture2D;
+                    defaultTex2D = tex as Texture2D;
 
                     Singleton<ResourceMgr>.Instance.LoadTextureAsync(GetURL() + "select.png",
-                        (bar2, flag2, tex2D2) =>
+                        (selectProgress, selectDone, selectTex) =>
                         {
-                            if (flag2)
+                            if (selectDone)
                             {
-                                selectTex2D = tex2D2 as Texture2D;
+                                selectTex2D = selectTex as Texture2D;
                                 Singleton<ResourceMgr>.Instance.LoadTextureAsync(GetURL() + "hot.png",
-                                    (bar3, flag3, tex2D3) =>
+                                    (hotProgress, hotDone, hotTex) =>
                                     {
-                                        if (flag3)
+                                        if (hotDone)
                                         {
-                                            hotTex2D = tex2D3 as Texture2D;
+                                            hotTex2D = hotTex as Texture2D;
                                             callBack(themeId, defaultTex2D, hotTex2D, selectTex2D);
                                         }
                                     }, ResourceCacheType.rctRefAdd, 0);
@@ -65,11 +65,11 @@ public class ThemeFMInfo
             return;
         }
         Singleton<ResourceMgr>.Instance.LoadTextureAsync(GetURL() + "tip.png",
-            (bar, flag, tex2D) =>
+            (progress, isDone, tex) =>
             {
-                if (flag)
+                if (isDone)
                 {
-                    coverTipTex2D = tex2D as Texture2D;
+                    coverTipTex2D = tex as Texture2D;
                     callback(coverTipTex2D);
                 }
             }, ResourceCacheType.rctRefAdd, 0);

@@ -52,10 +52,10 @@ public class UICtrl
         // until Remove.
         if (!isAsync)
         {
-            GameObject obj = Singleton<ResourceMgr>.Instance.LoadPrefab(GetResPath(), ResourceCacheType.rctRefAdd);
-            if (obj != null)
+            GameObject prefab = Singleton<ResourceMgr>.Instance.LoadPrefab(GetResPath(), ResourceCacheType.rctRefAdd);
+            if (prefab != null)
             {
-                OnCreate(1, true, obj);
+                OnCreate(1, true, prefab);
             }
         }
         else
@@ -64,7 +64,7 @@ public class UICtrl
         }
     }
 
-    public virtual void OnCreate(float process, bool isDone, GameObject go)
+    public virtual void OnCreate(float progress, bool isDone, GameObject go)
     {
         // LOADED is set on every progress callback, even before isDone.
         uiState = UIState.LOADED;
@@ -79,8 +79,7 @@ public class UICtrl
                 pageGo.transform.SetParent(rootGo.transform);
             }
             // Depth comes from Layer: the default Layer 1 gives z = -1.
-            Vector3 pos = new Vector3(0, 0, Layer * -1);
-            pageGo.transform.localPosition = pos;
+            pageGo.transform.localPosition = new Vector3(0, 0, Layer * -1);
             pageGo.transform.localScale = Vector3.one;
             RectTransform r = pageGo.GetComponent<RectTransform>();
             // Zero offsets make the page fill its parent when its anchors are stretched.

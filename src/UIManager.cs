@@ -211,12 +211,7 @@ public class UIManager : SingetonMono<UIManager>
         {
             return false;
         }
-        var existUICtrl = FindUICtrl(uiCtrl.Name);
-        if (existUICtrl == null)
-        {
-            return false;
-        }
-        return true;
+        return FindUICtrl(uiCtrl.Name) != null;
     }
     /// <summary>
     /// 获取UI列表

@@ -7,12 +7,10 @@ using PelreZa.Network;
 
 /// <summary>
 /// www信息
+/// Holds one request; it removes itself from WWWManager once its callback has run.
 /// </summary>
 public class WWWInfo
 {
-    /// <summary>
-    /// Holds one request; it removes itself from WWWManager once its callback has run.
-    /// </summary>
     private string url;
     private WWW www;
     private WWWForm form;
@@ -102,8 +100,7 @@ public class WWWManager : SingetonMono<WWWManager>
     public string MACAddress
     {
         get {
-            // The lookup runs once; the result is cached even when it is empty, which causes
-            // another lookup next time.
+            // Looked up again while the result is empty; any other result is kept.
             if (this.macAddress == string.Empty)
             {
                 this.macAddress = NetworkBase.GetFirstMACAddress();

@@ -83,20 +83,20 @@ namespace PelreZa.HttpNetWork
 
         private void TestNetwork(string url, int FuncType, Dictionary<string, string> headParam, Dictionary<string, HttpParam> Param)
         {
-            HttpRequest httpRequest = new HttpRequest(url, FuncType, (HttpRequest cur) =>
+            HttpRequest httpRequest = new HttpRequest(url, FuncType, (HttpRequest request) =>
             {
                 if (RecvText != null)
                 {
-                    RecvText.text = "Code:" + cur.Response.ResponseCode + "\n";
-                    RecvText.text += cur.Response.Head + "\n";
-                    RecvText.text += cur.Response.Content;
+                    RecvText.text = "Code:" + request.Response.ResponseCode + "\n";
+                    RecvText.text += request.Response.Head + "\n";
+                    RecvText.text += request.Response.Content;
                 }
             }, false);
             httpRequest.Head = headParam;
             httpRequest.Param = Param;
 
-            // The request is started before "Loading..." is shown. If the callback runs at once,
-            // "Loading..." overwrites the response text.
+            // The reply comes on a later frame, from the dispatcher's Update, so "Loading..." shows
+            // until then.
             httpRequest.DoProcess();
 
             if (RecvText != null)
