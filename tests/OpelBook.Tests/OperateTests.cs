@@ -5,7 +5,7 @@ using Xunit;
 
 namespace OpelBook.Tests
 {
-    public class OperateTests : ServerJobWorld
+    public class OperateTests : ServerWorld
     {
         void WriteLayout(int version, string desc = "b")
         {

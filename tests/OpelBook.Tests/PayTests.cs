@@ -11,7 +11,7 @@ using Xunit;
 
 namespace OpelBook.Tests
 {
-    public class PayTests : ServerJobWorld
+    public class PayTests : ServerWorld
     {
         [Fact]
         public void SignIn_NeededCallSignsInThenGoesThrough()

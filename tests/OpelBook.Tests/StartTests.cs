@@ -120,7 +120,7 @@ namespace OpelBook.Tests
             Assert.Null(GameObject.Find("UICanvas/LaunchPage"));
             AssertStarted();
 
-            // The scripts reach each job's start by name, passing their functions where the C# takes delegates.
+            // The scripts reach these entry points by name, passing their functions where the C# takes delegates.
             Lua.DoString(@"ShopCtrl_LuaCommunication.Instance:Init()
 LuaHttpHelper.SendBuy(1, 1)
 LuaSceneHelper.LoadScene('Game')

@@ -8,7 +8,7 @@ using Xunit;
 namespace OpelBook.Tests
 {
     /// <summary>Started through the file path (LaunchHelper, GameFacde.Start), with the script calls the C# makes recorded in Lua.</summary>
-    public abstract class ServerJobWorld : World
+    public abstract class ServerWorld : World
     {
         const string Probe = @"
 calls = ''
@@ -61,7 +61,7 @@ function ProbeArg(i) return last[i] end";
         }
     }
 
-    public class ServerJobTests : ServerJobWorld
+    public class ServerTests : ServerWorld
     {
         [Fact]
         public void Statistics_PostedWithMacAndGivenToAnalytics()

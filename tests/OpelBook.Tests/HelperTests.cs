@@ -11,7 +11,7 @@ using Xunit;
 namespace OpelBook.Tests
 {
     /// <summary>Local records, scene change, pools and batch loading, small helpers.</summary>
-    public class HelperJobTests : World
+    public class HelperTests : World
     {
         const string Tip = "resources/ui/generaltippage.prefab", Shop = "resources/ui/shoppage.prefab";
 
