@@ -30,7 +30,7 @@ public class MainBookCardInfo
         ResourceMgr.Instance.LoadPrefabAsync(path, OnProcess, ResourceCacheType.rctRefAdd, 0);
     }
 
-    void OnProcess(float process, bool isDone, GameObject prefab)
+    void OnProcess(float progress, bool isDone, GameObject prefab)
     {
         // Progress callbacks before completion are ignored; only the final call updates state and
         // fires onLoadEnd.
