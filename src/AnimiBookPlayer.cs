@@ -193,7 +193,7 @@ public class AnimiBookPlayer
             // length. The second test still ends the turn if the state name never matches.
             Timer animTimer = new Timer(false, Time.deltaTime);
             float frameTime = 0;
-            animTimer.AddListener((Timer _, float time) =>
+            animTimer.AddListener((_, time) =>
             {
                 frameTime += time;
 

@@ -166,7 +166,7 @@ public class BookPlayer
             // Checked every frame until the named state passes 0.9 normalized time or the summed
             // frame time reaches the clip length.
             Timer animTimer = new Timer(false, Time.deltaTime);
-            animTimer.AddListener((Timer _, float time) =>
+            animTimer.AddListener((_, time) =>
             {
                 frameTime += time;
 
